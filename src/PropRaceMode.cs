@@ -193,7 +193,7 @@ using UnityEngine;
                 // 重设为0值
 
                 if ((theCar != null) && (theCar != m_HeroCar)
-                    && RaceSceneData.GetPlayerData((UInt64)theCar.ID, out data))
+                    && RaceSceneData.GetPlayerData((UInt64)theCar.ID, ref data))
                 {
                     data.SpendTime = 0.0f;
                     data.ShowLaps = 0;
@@ -334,7 +334,7 @@ using UnityEngine;
         private void UpdateUIInRace()
         {
             // The HUD is refreshed only when the hero has player data in RaceSceneData.
-            if (RaceSceneData.GetPlayerData((UInt64)TSingleton<CarManager>.Instance.GetHeroCar().ID, out data))
+            if (RaceSceneData.GetPlayerData((UInt64)TSingleton<CarManager>.Instance.GetHeroCar().ID, ref data))
             {
                 SceneUIManager.Instance.ShowTime(data.SpendTime);
                 SceneUIManager.Instance.ShowLap(data.ShowLaps);
@@ -502,7 +502,7 @@ using UnityEngine;
             {
                 Car TheCar = TSingleton<CarManager>.Instance.GetCarByIndex(i);
                 if (null != TheCar 
-                    && RaceSceneData.GetPlayerData((UInt64)TheCar.ID, out data)
+                    && RaceSceneData.GetPlayerData((UInt64)TheCar.ID, ref data)
                     && !data.IsFinish)
                 {
                     // A time penalty grows with ranking: r*4 + (r*3 % 4) + r*0.17. For example,

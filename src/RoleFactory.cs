@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Xml.Serialization;
+using TableConfig;
 
 /// <summary>
 /// Loads and caches player and NPC role prefabs keyed by role type; both caches are static, so

@@ -1,0 +1,50 @@
+using System.Xml;
+using UnityEngine;
+
+/// <summary>
+/// The game's settings, read once from Resources/Config/SystemConfig.xml. A standalone start skips
+/// the splash and the menus: it enters EnterLevelID and plays RaceType there.
+/// </summary>
+public class SystemConfig : TSingleton<SystemConfig>
+{
+    public bool Standalone = false;
+    public SceneId EnterLevelID = SceneId.SCENE_D_YACHT;
+    public RacingType RaceType = RacingType.PropSingleMode;
+
+    string xml_path = "Config/SystemConfig";
+
+    public SystemConfig()
+    {
+        TextAsset text = Resources.Load(xml_path) as TextAsset;
+        if (null == text)
+        {
+            Debug.LogWarning("SystemConfig.xml is missing, the defaults are used");
+            return;
+        }
+        XmlDocument xml = new XmlDocument();
+        xml.LoadXml(text.text);
+        XmlNode root = xml.SelectSingleNode("SystemConfig");
+        Standalone = bool.Parse(root.SelectSingleNode("Standalone").InnerText);
+        EnterLevelID = (SceneId)System.Enum.Parse(typeof(SceneId), root.SelectSingleNode("EnterLevelID").InnerText);
+        RaceType = (RacingType)System.Enum.Parse(typeof(RacingType), root.SelectSingleNode("RaceType").InnerText);
+    }
+}
+
+/// <summary>
+/// The local player as the network shows it: the name of the loaded profile.
+/// </summary>
+public class LocalUserConfig : TSingleton<LocalUserConfig>
+{
+    public string userName
+    {
+        get { return LocalUserInfo.Instance.UserInfo.UserName; }
+    }
+}
+
+public static class DebugEx
+{
+    public static void Log(string message)
+    {
+        Debug.Log(message);
+    }
+}
