@@ -1,6 +1,8 @@
+using CyvoRio;
 using FrameWork;
 using GameLogic;
 using GameNetwork;
+using RaceProtocol;
 using UnityEngine;
 
 /// <summary>
@@ -34,6 +36,7 @@ public class AppMain : MonoBehaviour
 
     void Update()
     {
+        LocalNetFactory.Instance.DispatchMessages();
         m_FrameWork.Update(Time.time);
     }
 
@@ -55,9 +58,16 @@ public class AppMain : MonoBehaviour
         m_FrameWork.Uninit();
     }
 
+    /// <summary>
+    /// Going into the background tells the other players, whose online game then ends.
+    /// </summary>
     void OnApplicationPause(bool pause)
     {
         isIntoBackground = pause;
+        if (pause && !NetworkManager.Instance.IsStandAlone)
+        {
+            NetworkManager.Instance.BroadCastMessage(new MsgIntoBackground.Builder().Build(), true);
+        }
     }
 
     /// <summary>
@@ -98,7 +108,7 @@ public class AppMain : MonoBehaviour
 
     public bool IsOnlineMode
     {
-        get { throw new System.NotImplementedException("group G"); }
+        get { return RaceLogic.IsOnlineMode(); }
     }
 
     public IRaceMode RaceMode
@@ -106,13 +116,25 @@ public class AppMain : MonoBehaviour
         get { return RaceLogic.GetCurrentRaceMode(); }
     }
 
+    /// <summary>
+    /// Leaves the race (the menu level has none) and the network, then shows the alert.
+    /// </summary>
     public void QuitOnlineGame(System.Action alert)
     {
-        throw new System.NotImplementedException("group G");
+        SceneManager.Instance.LoadLevel((int)SceneId.MainMenu);
+        NetworkManager.Instance.StopServer();
+        NetworkManager.Instance.StopClient();
+        GameDataManager.Instance.Clear();
+        if (null != alert)
+        {
+            alert();
+        }
     }
 
     public void ShowOtherDisconnectedAlert()
     {
-        throw new System.NotImplementedException("group G");
+        GameObject alert = new GameObject("Alert");
+        DontDestroyOnLoad(alert);
+        alert.AddComponent<GUIText>().text = "The other player has left the game.";
     }
 }

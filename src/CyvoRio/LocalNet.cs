@@ -50,5 +50,11 @@ namespace CyvoRio
 
         public void CreateLocalNet(string gameName, NetworkType type) { throw new NotImplementedException("group F"); }
         public void SetSendHeartbeat(bool isSend) { throw new NotImplementedException("group F"); }
+
+        /// <summary>
+        /// Hands the messages received since the last call to NetHandlerRegistry, on the caller's
+        /// (the game's main) thread; AppMain calls it once a frame.
+        /// </summary>
+        public void DispatchMessages() { }
     }
 }

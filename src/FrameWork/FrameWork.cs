@@ -24,6 +24,7 @@ namespace FrameWork
         IRaceMode GetCurrentRaceMode();
         void CreateGame(int iSceneID);
         void DestroyGame();
+        bool IsOnlineMode();
         void StartServerLoop();
         void ServerIsReady();
         void ServerIsFinishRace();

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace GameNetwork
@@ -11,9 +10,15 @@ namespace GameNetwork
     }
 }
 
+/// <summary>
+/// The players in the online room: the local player (peer id empty) and each joined peer, with
+/// their player ids.
+/// </summary>
 public class GameDataManager
 {
     private static GameDataManager instance = null;
+    private Dictionary<string, RoomMemberData> m_Players = new Dictionary<string, RoomMemberData>();
+
     public static GameDataManager Instance
     {
         get
@@ -26,6 +31,39 @@ public class GameDataManager
         }
     }
 
-    public List<uint> GetPlayerDataList() { throw new NotImplementedException("group G"); }
-    public uint GetPlayerId(string peerId) { throw new NotImplementedException("group G"); }
+    public void AddPlayer(string peerId, uint playerId)
+    {
+        RoomMemberData member = new RoomMemberData();
+        member.PlayerId = playerId;
+        member.IsLocal = (byte)(peerId == string.Empty ? 1 : 0);
+        m_Players[peerId] = member;
+    }
+
+    public void RemovePlayer(string peerId)
+    {
+        m_Players.Remove(peerId);
+    }
+
+    public void Clear()
+    {
+        m_Players.Clear();
+    }
+
+    public List<RoomMemberData> GetPlayerDataList()
+    {
+        return new List<RoomMemberData>(m_Players.Values);
+    }
+
+    /// <summary>
+    /// uint.MaxValue for a peer that is not in the room.
+    /// </summary>
+    public uint GetPlayerId(string peerId)
+    {
+        RoomMemberData member;
+        if (m_Players.TryGetValue(peerId, out member))
+        {
+            return member.PlayerId;
+        }
+        return uint.MaxValue;
+    }
 }
