@@ -11,6 +11,17 @@ public class SystemConfig : TSingleton<SystemConfig>
     public SceneId EnterLevelID = SceneId.SCENE_D_YACHT;
     public RacingType RaceType = RacingType.PropSingleMode;
 
+    /// <summary>
+    /// The local network (the Network element): the address that hosts bind and clients search,
+    /// the UDP discovery port, the TCP session port (0: any free port) and the heartbeat interval
+    /// and timeout in seconds (the timeout also drops a host no longer heard).
+    /// </summary>
+    public string NetAddress = "";
+    public int DiscoveryPort = 0;
+    public int SessionPort = 0;
+    public float HeartbeatInterval = 1f;
+    public float HeartbeatTimeout = 5f;
+
     string xml_path = "Config/SystemConfig";
 
     public SystemConfig()
@@ -27,6 +38,15 @@ public class SystemConfig : TSingleton<SystemConfig>
         Standalone = bool.Parse(root.SelectSingleNode("Standalone").InnerText);
         EnterLevelID = (SceneId)System.Enum.Parse(typeof(SceneId), root.SelectSingleNode("EnterLevelID").InnerText);
         RaceType = (RacingType)System.Enum.Parse(typeof(RacingType), root.SelectSingleNode("RaceType").InnerText);
+        XmlNode net = root.SelectSingleNode("Network");
+        if (null != net)
+        {
+            NetAddress = net.SelectSingleNode("Address").InnerText;
+            DiscoveryPort = int.Parse(net.SelectSingleNode("DiscoveryPort").InnerText);
+            SessionPort = int.Parse(net.SelectSingleNode("SessionPort").InnerText);
+            HeartbeatInterval = float.Parse(net.SelectSingleNode("HeartbeatInterval").InnerText, System.Globalization.CultureInfo.InvariantCulture);
+            HeartbeatTimeout = float.Parse(net.SelectSingleNode("HeartbeatTimeout").InnerText, System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 }
 
