@@ -1,8 +1,10 @@
-using System;
 using UnityEngine;
 
 namespace Misc
 {
+    /// <summary>
+    /// The layers of a car's trigger objects that look around it: toward the background and ahead.
+    /// </summary>
     public enum GameLayer
     {
         LyTriggerHardToBackground = 8,
@@ -11,10 +13,27 @@ namespace Misc
 
     public static class CarUtil
     {
-        public static Car FindCarInCollision(Collider collider) { throw new NotImplementedException("group E"); }
+        /// <summary>
+        /// The car that owns the collider: on the collider's object or one of its parents.
+        /// </summary>
+        public static Car FindCarInCollision(Collider collider)
+        {
+            for (Transform t = collider.transform; null != t; t = t.parent)
+            {
+                Car car = t.GetComponent<Car>();
+                if (null != car)
+                {
+                    return car;
+                }
+            }
+            return null;
+        }
     }
 }
 
+/// <summary>
+/// The data a message carries to a car.
+/// </summary>
 public class ABMessageData
 {
 }
@@ -36,7 +55,13 @@ public enum COM_MESSAGE
     TELEPORT_CUSTOM,
 }
 
+/// <summary>
+/// Hands a message to the car it is for.
+/// </summary>
 public static class CTMessagePipeline
 {
-    public static void sendMessage(Car car, COM_MESSAGE message, ref ABMessageData data) { throw new NotImplementedException("group E"); }
+    public static void sendMessage(Car car, COM_MESSAGE message, ref ABMessageData data)
+    {
+        car.OnMessage(message, data);
+    }
 }

@@ -156,7 +156,10 @@ namespace UnityEngine
             foreach (AnimationState other in m_States)
                 other.enabled = false;
             s.enabled = true;
-            Debug.Print(gameObject.name + " animation " + name);
+            string path = gameObject.name;
+            for (Transform t = transform.parent; t != null; t = t.parent)
+                path = t.name + "/" + path;
+            Debug.Print(path + " animation " + name);
             return true;
         }
 

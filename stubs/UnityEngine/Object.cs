@@ -120,7 +120,7 @@ namespace UnityEngine
                 if (m_Active == value)
                     return;
                 m_Active = value;
-                if (!m_IsPrefab)
+                if (!m_IsPrefab && !EngineHost.s_Building)
                     Debug.Print(name + " active " + (value ? "true" : "false"));
             }
         }
