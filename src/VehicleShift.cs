@@ -369,7 +369,7 @@ using UnityEngine;
 	
 			}
 			if(m_bAutoShift){
-				if(!(m_bShiftMode || m_car.GetVelocity() <= MinShiftSpeed || !CheckShiftCondition())){
+				if(!(m_bShiftMode || m_car.GetVelocity() <= MinShiftSpeed || CheckShiftCondition())){
 					// Steering must be held past 0.95 for more than 0.5 s in one direction. Any
 					// easing below that resets the hold timer.
 					if(InputManager.Instance.CurrentSteering > m_fAutoShiftMinSteer){
@@ -404,7 +404,7 @@ using UnityEngine;
 				if(InputManager.Instance.CheckShift()){
 					// m_bShiftCD blocks chaining drifts. The drift button must be released once,
 					// which sets it back to true, before the next drift can start.
-					if(!(m_bShiftMode || m_car.GetVelocity() <= MinShiftSpeed || !m_bShiftCD || !CheckShiftCondition())){
+					if(!(m_bShiftMode || m_car.GetVelocity() <= MinShiftSpeed || !m_bShiftCD || CheckShiftCondition())){
 						if(InputManager.Instance.CurrentSteering > MinShiftSteer){
 							BeginShift(1);
 						} else if(InputManager.Instance.CurrentSteering < -MinShiftSteer){

@@ -32,6 +32,10 @@ static class TestWorld
         Resources.Reload();
         PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
         PlayerPrefs.Reload();
+        Application.systemLanguage = SystemLanguage.English;
+        foreach (Type type in new[] { typeof(SystemConfig), typeof(SceneManager), typeof(DriveManager), typeof(LocalUserInfo),
+            typeof(FollowCamera), typeof(RankMaker) })
+            ResetSingleton(type);
         StringWriter output = new StringWriter();
         Debug.Output = output;
         return output;
@@ -45,6 +49,13 @@ static class TestWorld
         Directory.CreateDirectory(Path.GetDirectoryName(file));
         File.WriteAllText(file, text);
         return dir;
+    }
+
+    /// <summary>Forgets a singleton's instance (a game run starts without one), so the next read makes a new one.</summary>
+    static void ResetSingleton(Type type)
+    {
+        Type holder = type.BaseType.IsGenericType ? type.BaseType : type;
+        holder.GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
     }
 
     /// <summary>Empties a private static collection of a game class, for a config read again.</summary>

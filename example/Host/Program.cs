@@ -40,6 +40,7 @@ public static class Program
         }
         if (data.Count == 0)
             data.Add(Path.Combine("src", "Resources"));
+        Resources.Folders.Clear();
         Resources.Folders.AddRange(data);
         PlayerPrefs.FilePath = prefs;
         EngineHost.SceneBuilder = Scenes.Build;

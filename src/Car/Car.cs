@@ -149,6 +149,7 @@ public class Car : MonoBehaviour
 
     public void StartBoost(float time, float speed)
     {
+        Debug.Log(name + " boost: " + speed + " m/s for " + time + " s");
         Vehicle.StartBoost(time, speed);
     }
 

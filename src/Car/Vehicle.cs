@@ -157,7 +157,21 @@ public class Vehicle : btVehicleBase
         m_state = VehicleState.VEHICLE_STATE_Run;
         if (isHero)
         {
+            bool drifting = m_Shift.IsShiftMode();
             m_Shift.UpdateShift();
+            if (m_Shift.m_bAutoShift)
+            {
+                // The auto drift leaves the wheels alone: the side grip is lowered while it lasts.
+                foreach (NxWheel wheel in chassis.Nxwheels)
+                {
+                    wheel.AdjustSideStiffness(m_Shift.IsShiftMode() ? VehicleShift.StiffnessMin : VehicleShift.StiffnessMax);
+                }
+            }
+            if (drifting != m_Shift.IsShiftMode())
+            {
+                Debug.Log(m_CenterofMassTransform.name + (drifting ? " drift ends" : " drift starts") + ": speed "
+                    + GetVelocity().ToString("F1") + ", grip " + chassis.Nxwheels[0].m_fSideStiffness.ToString("F2"));
+            }
         }
 
         float maxSteer = m_Data.fMaxSteer;

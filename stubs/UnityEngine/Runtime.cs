@@ -200,6 +200,12 @@ namespace UnityEngine
 
         internal static void EndFrame() { s_Before = new Dictionary<string, float>(s_Now); }
 
+        internal static void Clear()
+        {
+            s_Now.Clear();
+            s_Before.Clear();
+        }
+
         static float Get(Dictionary<string, float> d, string control)
         {
             float v;
