@@ -44,9 +44,9 @@ static class RaceRun
     public static Car Hero { get { return TSingleton<CarManager>.Instance.GetHeroCar(); } }
 
     /// <summary>Starts a race (the intro skipped) and runs it until the cars are released.</summary>
-    public static StringWriter Racing(string settings, string prefs)
+    public static StringWriter Racing(string settings, string prefs, params string[] overlays)
     {
-        StringWriter log = Start(settings, prefs);
+        StringWriter log = Start(settings, prefs, SystemLanguage.English, overlays);
         Run(0.1f);
         Input.SetControl("Skip", 1);
         Until(() => Mode != null && Mode.m_currentRaceState == ERaceState.START_TIME_COUNT_STATE, 2);
