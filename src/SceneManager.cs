@@ -1,4 +1,5 @@
 using FrameWork;
+using GameNetwork;
 using UnityEngine;
 
 /// <summary>
@@ -69,11 +70,19 @@ public class SceneManager
     }
 
     /// <summary>
-    /// A race still running is destroyed before its level goes.
+    /// A race still running is destroyed before its level goes. A standalone start into an online
+    /// race goes through the lobby first.
     /// </summary>
     public void LoadLevel(int id)
     {
         Init();
+        RacingType type = SystemConfig.Instance.RaceType;
+        if (SystemConfig.Instance.Standalone && RaceModeFactory.ScenePointMap.ContainsKey(id) && NetworkManager.Instance.IsStandAlone
+            && (type == RacingType.OnlinePropMode || type == RacingType.OnlineTimingMode))
+        {
+            OnlineLobby.Enter(id);
+            return;
+        }
         RaceLogic.DestroyGame();
         m_CurGameSceneId = id;
         m_Loader.LoadLevel(OnLevelLoaded, ((SceneId)id).ToString());

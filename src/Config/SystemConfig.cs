@@ -10,6 +10,8 @@ public class SystemConfig : TSingleton<SystemConfig>
     public bool Standalone = false;
     public SceneId EnterLevelID = SceneId.SCENE_D_YACHT;
     public RacingType RaceType = RacingType.PropSingleMode;
+    // How a standalone start into an online race enters it: "Host" or "Join".
+    public string Online = "Host";
 
     string xml_path = "Config/SystemConfig";
 
@@ -27,6 +29,7 @@ public class SystemConfig : TSingleton<SystemConfig>
         Standalone = bool.Parse(root.SelectSingleNode("Standalone").InnerText);
         EnterLevelID = (SceneId)System.Enum.Parse(typeof(SceneId), root.SelectSingleNode("EnterLevelID").InnerText);
         RaceType = (RacingType)System.Enum.Parse(typeof(RacingType), root.SelectSingleNode("RaceType").InnerText);
+        Online = root.SelectSingleNode("Online").InnerText;
     }
 }
 

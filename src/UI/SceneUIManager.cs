@@ -31,7 +31,7 @@ public class SceneUIManager
     private GUIText m_Rank;
     private GameObject m_SmallMap;
     private GameObject m_Slider;
-    private bool m_bResultsShown = false;
+    private string m_ResultsShown = null;
 
     private GUIText AddText(string name, string text)
     {
@@ -52,7 +52,7 @@ public class SceneUIManager
             Object.Destroy(m_Root);
         }
         m_Root = new GameObject("SceneUI");
-        m_bResultsShown = false;
+        m_ResultsShown = null;
         m_Loading = AddText("Loading", "Loading...").gameObject;
         m_Loading.AddComponent<LoadingScreen>();
         m_Intro = AddText("Intro", "Track " + (SceneId)SceneManager.Instance.CurGameSceneId).gameObject;
@@ -139,15 +139,17 @@ public class SceneUIManager
     }
 
     /// <summary>
-    /// Every car by its ranking, with its time; shown, and the hero's time reported, once a race.
+    /// Every car by its ranking, with its time; each kind of results is shown once, and the hero's
+    /// time is reported with the first.
     /// </summary>
     private void ShowResults(string title)
     {
-        if (m_bResultsShown)
+        if (title == m_ResultsShown)
         {
             return;
         }
-        m_bResultsShown = true;
+        bool report = null == m_ResultsShown;
+        m_ResultsShown = title;
         List<Car> cars = new List<Car>(TSingleton<CarManager>.Instance.Cars);
         cars.Sort((a, b) => RaceSceneData.Rank(a.ID).CompareTo(RaceSceneData.Rank(b.ID)));
         StringBuilder text = new StringBuilder(title);
@@ -157,8 +159,11 @@ public class SceneUIManager
             text.Append("\n" + RaceSceneData.Rank(car.ID) + ". " + car.name + " " + ((int)time / 60) + ":"
                 + (time % 60).ToString("00.00", System.Globalization.CultureInfo.InvariantCulture));
         }
-        AddText("Results", text.ToString());
-        ScoreReportManager.Instance.ReportScoreToGameCenter();
+        AddText(title, text.ToString());
+        if (report)
+        {
+            ScoreReportManager.Instance.ReportScoreToGameCenter();
+        }
     }
 }
 
