@@ -76,6 +76,7 @@ public class SceneManager
     public void LoadLevel(int id)
     {
         Init();
+        RaceModeFactory.Init();
         RacingType type = SystemConfig.Instance.RaceType;
         if (SystemConfig.Instance.Standalone && RaceModeFactory.ScenePointMap.ContainsKey(id) && NetworkManager.Instance.IsStandAlone
             && (type == RacingType.OnlinePropMode || type == RacingType.OnlineTimingMode))

@@ -13,7 +13,7 @@ public class RaceTests
         StringWriter log = TestWorld.Reset();
         File.WriteAllText(PlayerPrefs.FilePath, RaceRun.Profile);
         Program.Main(new[] { "--data", RaceRun.Example("Settings/" + settings), "--data", Path.Combine(TestWorld.Root, "src", "Resources"),
-            "--prefs", PlayerPrefs.FilePath, "--input", RaceRun.Example("Input/win-race.txt"), "--seconds", "80" });
+            "--prefs", PlayerPrefs.FilePath, "--input", RaceRun.Example("Input/win-race.txt"), "--seconds", "80", "--fast" });
         string text = log.ToString();
         Assert.Equal(boxesHidden, text.Contains("Item active false"));
         Assert.Contains("text CountDown: 3", text);

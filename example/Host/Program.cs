@@ -19,9 +19,16 @@ public static class Program
         List<string> data = new List<string>();
         string prefs = "prefs.txt", input = null;
         float seconds = 30;
-        for (int i = 0; i + 1 < args.Length; i += 2)
+        bool fast = false;
+        for (int i = 0; i < args.Length; i += 2)
         {
-            string value = args[i + 1];
+            if (args[i] == "--fast")
+            {
+                fast = true;
+                i--;
+                continue;
+            }
+            string value = i + 1 < args.Length ? args[i + 1] : string.Empty;
             switch (args[i])
             {
                 case "--data": data.Add(value); break;
@@ -56,8 +63,12 @@ public static class Program
         new GameObject("AppMain").AddComponent<AppMain>();
 
         int next = 0;
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         for (int frame = 0; frame < seconds / FrameTime; frame++)
         {
+            // Unity runs at the wall clock's pace; --fast runs the frames as quickly as it can.
+            if (!fast && frame * FrameTime > clock.Elapsed.TotalSeconds)
+                System.Threading.Thread.Sleep(TimeSpan.FromSeconds(frame * FrameTime - clock.Elapsed.TotalSeconds));
             while (next < script.Count && float.Parse(script[next][0], CultureInfo.InvariantCulture) <= Time.time + FrameTime / 2)
             {
                 string control = script[next][1];
