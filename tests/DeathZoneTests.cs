@@ -20,7 +20,7 @@ public class DeathZoneTests
         RaceNode node = line.QueryClosestNode(hero.Pos);
         Assert.Equal(node.Pos, hero.Pos);
         Vector2 ahead = line.Node(line.QueryEdgesByFromNode(node.Index)[0].To).Pos - node.Pos;
-        Assert.Equal(Mathf.Atan2(ahead.x, ahead.y) * Mathf.Rad2Deg, hero.transform.eulerAngles.y - 360, 1);
+        Assert.Equal(Mathf.Atan2(ahead.x, ahead.y) * Mathf.Rad2Deg, hero.transform.rotation.eulerAngles.y - 360, 1);
         Assert.True(hero.vehicle.GetVelocity() < 1);
         RaceRun.Run(2);
         Assert.True(hero.vehicle.GetVelocity() > 10);

@@ -69,7 +69,7 @@ public class RaceTests
             Assert.Equal(mode.StartPosition(car.ID), car.GetPosition());
         Assert.Equal(ERaceState.MOVE_CAMMER_STATE, mode.m_currentRaceState);
         Assert.True(CollisionLayer.Instance.Count > 0);
-        Assert.Equal(4, GameObject.Find("Scene/Item").transform.childCount);
+        Assert.Equal(4, GameObject.Find("Scene/Item").transform.GetChildCount());
 
         ((IRaceLogicModule)CFrameWork.GetFrameWork().GetModule(enmModuleID.MI_RACELOGIC)).DestroyGame();
         Assert.Equal(0, TSingleton<CarManager>.Instance.GetCarCount());

@@ -27,11 +27,6 @@ namespace RaceTrack
         private List<RaceNode> m_Nodes = new List<RaceNode>();
         private List<RaceEdge> m_Edges = new List<RaceEdge>();
 
-        public int NodeCount
-        {
-            get { return m_Nodes.Count; }
-        }
-
         /// <summary>
         /// Nodes in driving order, the first at the goal; the edges close the loop.
         /// </summary>

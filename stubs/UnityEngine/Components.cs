@@ -15,15 +15,12 @@ namespace UnityEngine
         public float mass = 1;
         public bool useGravity = true;
         public bool isKinematic;
-        public Vector3 velocity;
-        public Vector3 angularVelocity;
     }
 
     /// <summary>A box of size around center, in the object's position (rotation is not applied).</summary>
     public class Collider : Component
     {
         public bool isTrigger;
-        public bool enabled = true;
         public Vector3 center;
         public Vector3 size = Vector3.one;
 
@@ -46,7 +43,6 @@ namespace UnityEngine
         public float depth;
         public float aspect = 1.5f;
         public float orthographicSize = 5;
-        public float fieldOfView = 60;
         public Rect rect;
         public Rect pixelRect;
         public Color backgroundColor;
@@ -138,14 +134,6 @@ namespace UnityEngine
         {
             AnimationState s = this[name];
             return s == null ? null : new AnimationClip { name = s.name, length = s.length };
-        }
-
-        public bool isPlaying { get { return m_States.Exists(s => s.enabled); } }
-
-        public bool IsPlaying(string name)
-        {
-            AnimationState s = this[name];
-            return s != null && s.enabled;
         }
 
         public bool Play(string name)

@@ -35,13 +35,8 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            GameObject go = original as GameObject;
-            if (go != null)
-                return go.Clone(go.transform.position, go.transform.rotation);
-            Component c = original as Component;
-            if (c != null)
-                return c.gameObject.Clone(c.transform.position, c.transform.rotation).GetComponent(c.GetType());
-            return original;
+            GameObject go = (GameObject)original;
+            return go.Clone(go.transform.position, go.transform.rotation);
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
@@ -135,9 +130,6 @@ namespace UnityEngine
         public Animation animation { get { return GetComponent<Animation>(); } }
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
-        public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
         public T AddComponent<T>() where T : Component, new()
         {
@@ -290,8 +282,6 @@ namespace UnityEngine
         public Animation animation { get { return m_GameObject.animation; } }
         public Rigidbody rigidbody { get { return m_GameObject.rigidbody; } }
         public AudioSource audio { get { return m_GameObject.audio; } }
-        public Collider collider { get { return m_GameObject.collider; } }
-        public Camera camera { get { return m_GameObject.camera; } }
 
         public T GetComponent<T>() where T : Component { return m_GameObject.GetComponent<T>(); }
         public T GetComponentInChildren<T>() where T : Component { return m_GameObject.GetComponentInChildren<T>(); }
@@ -334,7 +324,6 @@ namespace UnityEngine
         }
 
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
-        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 
         public Vector3 position
@@ -347,12 +336,6 @@ namespace UnityEngine
         {
             get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
             set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         public Vector3 localEulerAngles
@@ -390,7 +373,6 @@ namespace UnityEngine
             m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis);
         }
 
-        public int childCount { get { return m_Children.Count; } }
         public int GetChildCount() { return m_Children.Count; }
         public Transform GetChild(int index) { return m_Children[index]; }
 
@@ -414,8 +396,6 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform Find(string name) { return FindChild(name); }
-
         internal override Component CloneComponent() { throw new InvalidOperationException("a Transform is not cloned"); }
     }
 
@@ -432,10 +412,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopAllCoroutines()
-        {
-            EngineHost.s_Coroutines.RemoveAll(c => c.m_Owner == this);
-        }
     }
 
     public class Coroutine
@@ -449,9 +425,4 @@ namespace UnityEngine
     {
     }
 
-    public class WaitForSeconds : YieldInstruction
-    {
-        internal float m_Until;
-        public WaitForSeconds(float seconds) { m_Until = Time.time + seconds; }
-    }
 }

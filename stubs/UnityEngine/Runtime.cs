@@ -186,7 +186,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
     }
 
@@ -229,12 +228,11 @@ namespace UnityEngine
             {
                 Touch[] t = new Touch[(int)Get(s_Now, "touch")];
                 for (int i = 0; i < t.Length; i++)
-                    t[i] = new Touch { fingerId = i, position = new Vector2(480, 320) };
+                    t[i] = new Touch { position = new Vector2(480, 320) };
                 return t;
             }
         }
 
-        public static int touchCount { get { return (int)Get(s_Now, "touch"); } }
     }
 
     public class PlayerPrefsException : Exception
