@@ -143,7 +143,7 @@ namespace RaceTrack
                 if (car.ActorLocked || RaceSceneData.CarIsFinish(car.ID))
                 {
                     v.m_fThrottle = 0;
-                    v.m_bHandbrake = car.ActorLocked || RaceSceneData.CarIsFinish(car.ID);
+                    v.m_bHandbrake = true;
                     continue;
                 }
                 RaceNode node = RacingLine.QueryClosestNode(car.Pos);

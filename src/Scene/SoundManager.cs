@@ -89,15 +89,11 @@ public class SoundManager
         StopSound(id);
     }
 
+    /// <summary>
+    /// Every source AddAudio made: the game's own sounds and the roles'.
+    /// </summary>
     public void StopAllSound()
     {
-        foreach (AudioSource source in m_Sounds.Values)
-        {
-            if (null != source)
-            {
-                source.Stop();
-            }
-        }
         foreach (AudioSource source in m_Audios)
         {
             if (null != source)
@@ -121,6 +117,8 @@ public class SoundManager
         sound.transform.localPosition = Vector3.zero;
         AudioSource source = sound.AddComponent<AudioSource>();
         source.clip = Resources.Load("Sound/" + id) as AudioClip;
+        // Sources that went with their level are forgotten.
+        m_Audios.RemoveAll(audio => audio == null);
         m_Audios.Add(source);
         return source;
     }

@@ -63,22 +63,22 @@ namespace UnityEngine
             foreach (string folder in Folders)
             {
                 string dir = Path.Combine(folder, Path.GetDirectoryName(path) ?? string.Empty);
-                if (obj != null || !Directory.Exists(dir))
+                if (!Directory.Exists(dir))
                     continue;
                 foreach (string found in Directory.GetFiles(dir, file + ".*"))
                 {
                     string ext = Path.GetExtension(found);
-                    if (obj != null || Path.GetFileNameWithoutExtension(found) != file)
+                    if (Path.GetFileNameWithoutExtension(found) != file)
                         continue;
                     if (ext == ".prefab")
                         obj = LoadPlaceholder(found, file);
                     else if (ext == ".xml" || ext == ".txt" || ext == ".bytes")
                         obj = new TextAsset { name = file, text = File.ReadAllText(found) };
+                    if (obj != null)
+                        return s_Loaded[path] = obj;
                 }
             }
-            if (obj != null)
-                s_Loaded[path] = obj;
-            return obj;
+            return null;
         }
 
         /// <summary>
