@@ -31,6 +31,30 @@ public class StartTests
     }
 
     [Fact]
+    public void OnTheIPhoneLayoutTheTitleAndPressButtonShowAndOneTapGoesOn()
+    {
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        iPhoneSettings.generation = iPhoneGeneration.iPhone4;
+        try
+        {
+            StringWriter log = RaceRun.Start("../../src/Resources", null);
+            RaceRun.Run(10.1f);
+            Input.SetControl("mouse0", 1);
+            RaceRun.Run(0.1f);
+            Assert.Contains("LogoSmall active false", log.ToString());
+            Assert.Contains("Press-en active true", log.ToString());
+            Assert.DoesNotContain("ERROR", log.ToString());
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), "sound play 60003"));
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(log.ToString(), "level MainMenu loaded"));
+        }
+        finally
+        {
+            Application.platform = RuntimePlatform.LinuxPlayer;
+            iPhoneSettings.generation = iPhoneGeneration.Unknown;
+        }
+    }
+
+    [Fact]
     public void AnOtherLanguageShowsTheSimplifiedChineseTitle()
     {
         StringWriter log = RaceRun.Start("../../src/Resources", null, SystemLanguage.French);

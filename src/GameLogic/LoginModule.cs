@@ -97,13 +97,11 @@ namespace GameLogic
 
 			Logo = GameObject.Find ("Logo");
 
+            PressButton = GameObject.Find("Press-en");
+            PressButton.active = false;
             if (m_bDeviceToggle)
             {
                 LogoBackground = GameObject.Find("LogoBig");
-                PressButton = GameObject.Find("Press-en");
-                // PressButton is found only on the large layout, yet Update sets it active after
-                // 10 seconds.
-                PressButton.active = false;
             }
             else
             {
