@@ -129,18 +129,27 @@ public class OnlineTests : IDisposable
     }
 
     [Fact]
-    public void ThePlayerLeavingOrGoingToTheBackgroundEndsTheHostsGame()
+    public void TheOtherSideLeavingOrGoingToTheBackgroundEndsTheGame()
     {
-        foreach (bool leave in new[] { false, true })
+        foreach (string other in new[] { "player leaves", "player background", "host background" })
         {
-            Start("OnlinePropHost");
+            bool host = other.StartsWith("player");
+            Start(host ? "OnlinePropHost" : "OnlinePropJoin");
             m_Found = null;
-            m_Other.LocalNet.StartClientAndSearchServer("Joy");
-            NetHandlerRegistry.Instance.RegistHandler<MsgPeerBecameAvailable>(Found);
-            Until(() => m_Found != null);
-            m_Other.LocalNet.JoinServer(m_Found);
-            Until(() => m_Log.ToString().Contains("Create New Game Mode") && RaceRun.Mode.Inited);
-            if (leave)
+            if (host)
+            {
+                m_Other.LocalNet.StartClientAndSearchServer("Joy");
+                NetHandlerRegistry.Instance.RegistHandler<MsgPeerBecameAvailable>(Found);
+                Until(() => m_Found != null);
+                m_Other.LocalNet.JoinServer(m_Found);
+                Until(() => m_Log.ToString().Contains("Create New Game Mode") && RaceRun.Mode.Inited);
+            }
+            else
+            {
+                m_Other.LocalNet.StartServer("Hal");
+                Until(() => m_Got.Contains("loaded 3002"));
+            }
+            if (other == "player leaves")
                 m_Other.LocalNet.StopClient();
             else
                 m_Other.LocalNet.SessionManager.BroadCastMsgPacket(new MsgIntoBackground.Builder().Build(), true);

@@ -221,9 +221,7 @@ namespace GameNetwork
             NetHandlerRegistry.Instance.RegistHandler<MsgOnPeerDisconnect>(OnPeerDisconnected);
 
             NetHandlerRegistry.Instance.RegistHandler<MsgNowTime>(OnRecvTime);
-            // This call unregisters rather than registers, so a client started here does not react
-            // to the other side going to the background.
-            NetHandlerRegistry.Instance.UnregistHandler<MsgIntoBackground>(OnOtherIntoBackground);
+            NetHandlerRegistry.Instance.RegistHandler<MsgIntoBackground>(OnOtherIntoBackground);
             // The search starts after the discovery handlers are registered, so hosts found
             // straight away still reach AvailableServers.
             LocalNetFactory.Instance.LocalNet.StartClientAndSearchServer(displayName);
