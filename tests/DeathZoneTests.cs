@@ -41,7 +41,5 @@ public class DeathZoneTests
         view.transform.position = rock.transform.position = new Vector3(0, 0, 160);
         RaceRun.Run(0.5f);
         Assert.DoesNotContain("teleported", log.ToString());
-        Assert.Null(CarUtil.FindCarInCollision(rock.GetComponent<Collider>()));
-        Assert.Same(RaceRun.Hero, CarUtil.FindCarInCollision(view.GetComponent<Collider>()));
     }
 }

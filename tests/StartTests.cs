@@ -12,7 +12,7 @@ public class StartTests
     {
         StringWriter log = RaceRun.Start("../../src/Resources", null);
         RaceRun.Run(6.1f);
-        Assert.False(GameObject.Find("Logo").active == false);
+        Assert.DoesNotContain("Logo active false", log.ToString());
         Assert.Contains("LogoBy_Zh active false", log.ToString());
         RaceRun.Run(4.1f);
         Assert.Contains("Logo active false", log.ToString());

@@ -22,7 +22,6 @@ public class Car : MonoBehaviour
     public GameObject m_AnimCar;
 
     protected List<Role> m_Roles = new List<Role>();
-    protected GameObject m_EffectRoot;
 
     public Vehicle Vehicle
     {
@@ -46,7 +45,6 @@ public class Car : MonoBehaviour
     {
         ID = (ushort)id;
         isHero = this is HeroCar;
-        m_EffectRoot = effectRoot;
         Transform body = transform.FindChild("body");
         m_AnimCar = null != body ? body.gameObject : null;
 
@@ -95,13 +93,11 @@ public class Car : MonoBehaviour
 
     public void EnableKinematic()
     {
-        rigidbody.isKinematic = true;
         Vehicle.m_bKinematic = true;
     }
 
     public void DisableKinematic()
     {
-        rigidbody.isKinematic = false;
         Vehicle.m_bKinematic = false;
     }
 

@@ -35,13 +35,7 @@ public class GameDataManager
     {
         RoomMemberData member = new RoomMemberData();
         member.PlayerId = playerId;
-        member.IsLocal = (byte)(peerId == string.Empty ? 1 : 0);
         m_Players[peerId] = member;
-    }
-
-    public void RemovePlayer(string peerId)
-    {
-        m_Players.Remove(peerId);
     }
 
     public void Clear()

@@ -32,9 +32,6 @@ namespace RaceProtocol {
     public static MsgFinishLoadingMap ParseFrom(byte[] data) {
       return new Builder().MergeFrom(data).BuildParsed();
     }
-    public static MsgFinishLoadingMap ParseDelimitedFrom(global::System.IO.Stream input) {
-      return new Builder().MergeDelimitedFrom(input).BuildParsed();
-    }
     [global::System.Runtime.CompilerServices.CompilerGenerated]
     public sealed class Builder : GeneratedBuilderLite<MsgFinishLoadingMap, Builder> {
 
@@ -81,9 +78,6 @@ namespace RaceProtocol {
     public static MsgStartRace ParseFrom(byte[] data) {
       return new Builder().MergeFrom(data).BuildParsed();
     }
-    public static MsgStartRace ParseDelimitedFrom(global::System.IO.Stream input) {
-      return new Builder().MergeDelimitedFrom(input).BuildParsed();
-    }
     [global::System.Runtime.CompilerServices.CompilerGenerated]
     public sealed class Builder : GeneratedBuilderLite<MsgStartRace, Builder> {
 
@@ -119,9 +113,6 @@ namespace RaceProtocol {
     public static MsgGameResult ParseFrom(byte[] data) {
       return new Builder().MergeFrom(data).BuildParsed();
     }
-    public static MsgGameResult ParseDelimitedFrom(global::System.IO.Stream input) {
-      return new Builder().MergeDelimitedFrom(input).BuildParsed();
-    }
     [global::System.Runtime.CompilerServices.CompilerGenerated]
     public sealed class Builder : GeneratedBuilderLite<MsgGameResult, Builder> {
 
@@ -156,9 +147,6 @@ namespace RaceProtocol {
 
     public static MsgFinishRace ParseFrom(byte[] data) {
       return new Builder().MergeFrom(data).BuildParsed();
-    }
-    public static MsgFinishRace ParseDelimitedFrom(global::System.IO.Stream input) {
-      return new Builder().MergeDelimitedFrom(input).BuildParsed();
     }
     [global::System.Runtime.CompilerServices.CompilerGenerated]
     public sealed class Builder : GeneratedBuilderLite<MsgFinishRace, Builder> {
@@ -210,9 +198,6 @@ namespace RaceProtocol {
     public static MsgOnPeerConnected ParseFrom(byte[] data) {
       return new Builder().MergeFrom(data).BuildParsed();
     }
-    public static MsgOnPeerConnected ParseDelimitedFrom(global::System.IO.Stream input) {
-      return new Builder().MergeDelimitedFrom(input).BuildParsed();
-    }
     [global::System.Runtime.CompilerServices.CompilerGenerated]
     public sealed class Builder : GeneratedBuilderLite<MsgOnPeerConnected, Builder> {
 
@@ -259,9 +244,6 @@ namespace RaceProtocol {
 
     public static MsgOnPeerDisconnect ParseFrom(byte[] data) {
       return new Builder().MergeFrom(data).BuildParsed();
-    }
-    public static MsgOnPeerDisconnect ParseDelimitedFrom(global::System.IO.Stream input) {
-      return new Builder().MergeDelimitedFrom(input).BuildParsed();
     }
     [global::System.Runtime.CompilerServices.CompilerGenerated]
     public sealed class Builder : GeneratedBuilderLite<MsgOnPeerDisconnect, Builder> {
@@ -313,9 +295,6 @@ namespace RaceProtocol {
     public static MsgNowTime ParseFrom(byte[] data) {
       return new Builder().MergeFrom(data).BuildParsed();
     }
-    public static MsgNowTime ParseDelimitedFrom(global::System.IO.Stream input) {
-      return new Builder().MergeDelimitedFrom(input).BuildParsed();
-    }
     [global::System.Runtime.CompilerServices.CompilerGenerated]
     public sealed class Builder : GeneratedBuilderLite<MsgNowTime, Builder> {
 
@@ -362,9 +341,6 @@ namespace RaceProtocol {
 
     public static MsgIntoBackground ParseFrom(byte[] data) {
       return new Builder().MergeFrom(data).BuildParsed();
-    }
-    public static MsgIntoBackground ParseDelimitedFrom(global::System.IO.Stream input) {
-      return new Builder().MergeDelimitedFrom(input).BuildParsed();
     }
     [global::System.Runtime.CompilerServices.CompilerGenerated]
     public sealed class Builder : GeneratedBuilderLite<MsgIntoBackground, Builder> {
@@ -416,9 +392,6 @@ namespace RaceProtocol {
     public static MsgPeerBecameAvailable ParseFrom(byte[] data) {
       return new Builder().MergeFrom(data).BuildParsed();
     }
-    public static MsgPeerBecameAvailable ParseDelimitedFrom(global::System.IO.Stream input) {
-      return new Builder().MergeDelimitedFrom(input).BuildParsed();
-    }
     [global::System.Runtime.CompilerServices.CompilerGenerated]
     public sealed class Builder : GeneratedBuilderLite<MsgPeerBecameAvailable, Builder> {
 
@@ -465,9 +438,6 @@ namespace RaceProtocol {
 
     public static MsgPeerBecameUnavailable ParseFrom(byte[] data) {
       return new Builder().MergeFrom(data).BuildParsed();
-    }
-    public static MsgPeerBecameUnavailable ParseDelimitedFrom(global::System.IO.Stream input) {
-      return new Builder().MergeDelimitedFrom(input).BuildParsed();
     }
     [global::System.Runtime.CompilerServices.CompilerGenerated]
     public sealed class Builder : GeneratedBuilderLite<MsgPeerBecameUnavailable, Builder> {

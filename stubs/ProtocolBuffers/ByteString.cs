@@ -19,10 +19,5 @@ namespace Google.ProtocolBuffers
         {
             get { return bytes; }
         }
-
-        public static ByteString CopyFrom(byte[] bytes)
-        {
-            return new ByteString(gp::ByteString.CopyFrom(bytes));
-        }
     }
 }

@@ -141,54 +141,51 @@ namespace Google.ProtocolBuffers
 
         /// <summary>
         /// Reads a varint size, then exactly that many bytes as the message, so the stream is left
-        /// at the next message.
+        /// at the next message; the served package's MergeDelimitedFrom does the reading.
         /// </summary>
         public TBuilder MergeDelimitedFrom(Stream input, ExtensionRegistry extensionRegistry)
         {
             ThrowHelper.ThrowIfNull(input, "input");
-            // The varint's bytes are taken one at a time, as a buffered reader would run past
-            // them into the next message; the last one has its high bit clear.
-            byte[] prefix = new byte[5];
-            int count = 0;
-            do
-            {
-                if (count == prefix.Length)
-                {
-                    throw new InvalidProtocolBufferException("The message size is not a valid varint.");
-                }
-                int b = input.ReadByte();
-                if (b < 0)
-                {
-                    throw new InvalidProtocolBufferException("The stream ended before a message size.");
-                }
-                prefix[count++] = (byte)b;
-            }
-            while ((prefix[count - 1] & 0x80) != 0);
-            int size;
             try
             {
-                size = new gp::CodedInputStream(prefix, 0, count).ReadLength();
+                gp::MessageExtensions.MergeDelimitedFrom(new Delimited(coded => MergeWhole(coded, extensionRegistry)), input);
             }
             catch (gp::InvalidProtocolBufferException e)
             {
                 throw new InvalidProtocolBufferException(e.Message, e);
             }
-            if (size < 0)
+            return ThisBuilder;
+        }
+
+        /// <summary>Hands the served package's reading of one delimited message on to the builder.</summary>
+        private sealed class Delimited : gp::IMessage
+        {
+            private readonly Action<gp::CodedInputStream> merge;
+
+            public Delimited(Action<gp::CodedInputStream> merge)
             {
-                throw new InvalidProtocolBufferException("The message size is out of range.");
+                this.merge = merge;
             }
-            byte[] data = new byte[size];
-            int read = 0;
-            while (read < data.Length)
+
+            public gp::Reflection.MessageDescriptor Descriptor
             {
-                int n = input.Read(data, read, data.Length - read);
-                if (n <= 0)
-                {
-                    throw new InvalidProtocolBufferException("The stream ended inside a message.");
-                }
-                read += n;
+                get { return null; }
             }
-            return MergeWhole(new gp::CodedInputStream(data), extensionRegistry);
+
+            public void MergeFrom(gp::CodedInputStream input)
+            {
+                merge(input);
+            }
+
+            public void WriteTo(gp::CodedOutputStream output)
+            {
+                throw new NotSupportedException();
+            }
+
+            public int CalculateSize()
+            {
+                throw new NotSupportedException();
+            }
         }
 
         /// <summary>Skips the field that tag (just read) opens.</summary>

@@ -64,13 +64,6 @@ namespace Google.ProtocolBuffers
             }
         }
 
-        public override string ToString()
-        {
-            StringWriter writer = new StringWriter();
-            PrintTo(writer);
-            return writer.ToString();
-        }
-
         public virtual TBuilder ToBuilder()
         {
             return CreateBuilderForType().MergeFrom(ThisMessage);
@@ -88,13 +81,6 @@ namespace Google.ProtocolBuffers
             WriteTo(new CodedOutputStream(output));
             output.CheckNoSpaceLeft();
             return data;
-        }
-
-        public void WriteTo(Stream output)
-        {
-            gp::CodedOutputStream coded = new gp::CodedOutputStream(output, true);
-            WriteTo(new CodedOutputStream(coded));
-            coded.Flush();
         }
 
         public void WriteDelimitedTo(Stream output)

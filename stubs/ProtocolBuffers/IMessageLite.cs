@@ -10,8 +10,6 @@ namespace Google.ProtocolBuffers
     {
         byte[] ToByteArray();
 
-        void WriteTo(Stream output);
-
         /// <summary>Writes the size as a varint, then the message bytes.</summary>
         void WriteDelimitedTo(Stream output);
     }

@@ -6,9 +6,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-    public enum CameraClearFlags { Skybox = 1, Nothing = 4 }
+    public enum WrapMode { Once = 1, Loop = 2 }
+    public enum QueueMode { PlayNow = 2 }
+    public enum CameraClearFlags { Nothing = 4 }
 
     public class Rigidbody : Component
     {
@@ -109,7 +109,6 @@ namespace UnityEngine
         public float speed = 1;
         public float time;
         public float length;
-        public bool enabled;
     }
 
     /// <summary>Clips by name; playing one prints a line. Clip time is not advanced.</summary>
@@ -141,9 +140,6 @@ namespace UnityEngine
             AnimationState s = this[name];
             if (s == null)
                 return false;
-            foreach (AnimationState other in m_States)
-                other.enabled = false;
-            s.enabled = true;
             string path = gameObject.name;
             for (Transform t = transform.parent; t != null; t = t.parent)
                 path = t.name + "/" + path;
@@ -157,9 +153,6 @@ namespace UnityEngine
 
         public void Stop(string name)
         {
-            AnimationState s = this[name];
-            if (s != null)
-                s.enabled = false;
         }
 
         internal override Component CloneComponent()

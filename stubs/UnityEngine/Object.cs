@@ -29,7 +29,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return o != null; }
         public override bool Equals(object o) { return ReferenceEquals(this, o); }
         public override int GetHashCode() { return base.GetHashCode(); }
 
@@ -75,8 +74,6 @@ namespace UnityEngine
             {
                 if (!go.active)
                     continue;
-                if (type.IsAssignableFrom(typeof(GameObject)))
-                    found.Add(go);
                 foreach (Component c in go.m_Components)
                     if (type.IsInstanceOfType(c))
                         found.Add(c);
@@ -95,8 +92,6 @@ namespace UnityEngine
 
         public int layer;
         public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -279,12 +274,10 @@ namespace UnityEngine
             set { m_GameObject.tag = value; }
         }
 
-        public Animation animation { get { return m_GameObject.animation; } }
         public Rigidbody rigidbody { get { return m_GameObject.rigidbody; } }
         public AudioSource audio { get { return m_GameObject.audio; } }
 
         public T GetComponent<T>() where T : Component { return m_GameObject.GetComponent<T>(); }
-        public T GetComponentInChildren<T>() where T : Component { return m_GameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() where T : Component { return m_GameObject.GetComponentsInChildren<T>(); }
 
         internal virtual Component CloneComponent() { return (Component)MemberwiseClone(); }
@@ -420,9 +413,4 @@ namespace UnityEngine
         internal MonoBehaviour m_Owner;
         internal bool m_Begun;
     }
-
-    public class YieldInstruction
-    {
-    }
-
 }

@@ -8,7 +8,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, LinuxPlayer = 13 }
+    public enum RuntimePlatform { IPhonePlayer = 8, LinuxPlayer = 13 }
 
     public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
 
@@ -160,7 +160,7 @@ namespace UnityEngine
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         public bool isDone;
         internal string m_Level;
@@ -170,7 +170,6 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
-        public static string loadedLevelName = string.Empty;
 
         /// <summary>
         /// The level loads at the start of the next frame: every object not kept by
@@ -237,7 +236,6 @@ namespace UnityEngine
 
     public class PlayerPrefsException : Exception
     {
-        public PlayerPrefsException(string message) : base(message) { }
     }
 
     /// <summary>Kept as lines "key TAB type TAB value" in the file the host names.</summary>
