@@ -310,7 +310,7 @@ public class GameHallData
 
 	public int GetGameChannels(ArrayList channelList)
 	{
-		channelList = _channelList;
+		channelList.AddRange (_channelList);
 		return channelList.Count;
 	}
 	

@@ -110,6 +110,9 @@ public class FoundationTests
         Assert.Equal(14, hall.GetGameRooms(1, 0, 0).Count);
         Assert.Equal("room name 1013", hall.GetGameRoomData(1, 1013).RoomName);
         Assert.Equal(0, hall.GetGameRoomData(1, 999).RoomId);
+        System.Collections.ArrayList channels = new System.Collections.ArrayList();
+        Assert.Equal(2, hall.GetGameChannels(channels));
+        Assert.Equal(new object[] { 0, 1 }, channels.ToArray());
 
         GameRoomData room = GameRoomData.Instance;
         RoomMemberData member = new RoomMemberData { PlayerId = 5, IsReady = 0 };
