@@ -200,6 +200,7 @@ using UnityEngine;
                     data.CurLaps = 0;
                     data.PreBlockNum = 0;
                     data.TotalBlockNum = 0;
+                    data.IsFinish = false;
                     RaceSceneData.SetPlayerData((UInt64)theCar.ID, data);
                 }
 

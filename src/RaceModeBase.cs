@@ -671,10 +671,12 @@ internal abstract class RaceModeBase : IRaceMode
                 playerData.CurLaps = 0;
                 playerData.PreBlockNum = 0;
                 playerData.TotalBlockNum = 0;
+                playerData.IsFinish = false;
                 RaceSceneData.SetPlayerData((ulong)m_HeroCar.ID, playerData);
             }
         }
 
+        m_iSpendTime = 0;
         ResetTimer();
     }
 

@@ -151,6 +151,7 @@ internal class TimingRaceMode : RaceModeBase
                     dataPlayer.CurLaps=0;
                     dataPlayer.PreBlockNum=0;
                     dataPlayer.TotalBlockNum = 0;
+                    dataPlayer.IsFinish = false;
                     RaceSceneData.SetPlayerData(car.ID, dataPlayer);
                 }
             }

@@ -76,5 +76,27 @@ public class RaceTests
         Assert.Equal(0, CollisionLayer.Instance.Count);
         Assert.Null(GameObject.Find("LocalPlayer"));
         Assert.Null(GameObject.Find("Scene/Item/PropBox"));
+
+        // A race restarted after its time ran out counts down, then races its full time again.
+        string shortRace = File.ReadAllText(Path.Combine(TestWorld.Root, "src/Resources/Config/xmlConfig/ScenePointConfig.xml"))
+            .Replace("<TotalTime>150</TotalTime>", "<TotalTime>10</TotalTime>");
+        foreach (string settings in new[] { "PropRace", "TimingRace" })
+        {
+            TestWorld.ClearStatic(typeof(RaceModeFactory), "m_ScenePointMap");
+            RaceRun.Racing(settings, RaceRun.Profile, TestWorld.Overlay("Config/xmlConfig/ScenePointConfig.xml", shortRace));
+            Input.SetControl("Accelerate", 1);
+            Assert.True(RaceRun.Until(() => RaceRun.Mode.m_currentRaceState == ERaceState.GAME_OVER_RESULT_STATE, 11));
+            RaceRun.Mode.ReStartGame();
+            Input.SetControl("Skip", 1);
+            Assert.True(RaceRun.Until(() => RaceRun.Mode.m_currentRaceState == ERaceState.START_RACE_STATE, 8));
+            RaceRun.Run(8);
+            PlayerData hero = new PlayerData();
+            RaceSceneData.GetPlayerData(0, ref hero);
+            Assert.Equal(ERaceState.START_RACE_STATE, RaceRun.Mode.m_currentRaceState);
+            Assert.All(TSingleton<CarManager>.Instance.Cars, car => Assert.False(RaceSceneData.CarIsFinish(car.ID)));
+            Assert.True(hero.TotalBlockNum > 0);
+            Assert.True(RaceRun.Until(() => RaceRun.Mode.m_currentRaceState == ERaceState.GAME_OVER_RESULT_STATE, 2));
+            TestWorld.ClearStatic(typeof(RaceModeFactory), "m_ScenePointMap");
+        }
     }
 }
