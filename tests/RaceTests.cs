@@ -25,14 +25,19 @@ public class RaceTests
         Assert.Contains("ID = " + board, text);
     }
 
-    [Fact]
-    public void WhenTheTimeRunsOutTheHeroLosesWithThePenalty()
+    /// <summary>A race of the settings on the Port track cut to 10 s; the caller forgets the config again at its end.</summary>
+    static StringWriter TenSecondRace(string settings)
     {
         string shortRace = File.ReadAllText(Path.Combine(TestWorld.Root, "src/Resources/Config/xmlConfig/ScenePointConfig.xml"))
             .Replace("<TotalTime>150</TotalTime>", "<TotalTime>10</TotalTime>");
         TestWorld.ClearStatic(typeof(RaceModeFactory), "m_ScenePointMap");
-        StringWriter log = RaceRun.Racing("PropRace", RaceRun.Profile,
-            TestWorld.Overlay("Config/xmlConfig/ScenePointConfig.xml", shortRace));
+        return RaceRun.Racing(settings, RaceRun.Profile, TestWorld.Overlay("Config/xmlConfig/ScenePointConfig.xml", shortRace));
+    }
+
+    [Fact]
+    public void WhenTheTimeRunsOutTheHeroLosesWithThePenalty()
+    {
+        StringWriter log = TenSecondRace("PropRace");
         RaceRun.Run(11);
         TestWorld.ClearStatic(typeof(RaceModeFactory), "m_ScenePointMap");
         Assert.Contains("LocalPlayer animation lose_RK", log.ToString());
@@ -78,12 +83,9 @@ public class RaceTests
         Assert.Null(GameObject.Find("Scene/Item/PropBox"));
 
         // A race restarted after its time ran out counts down, then races its full time again.
-        string shortRace = File.ReadAllText(Path.Combine(TestWorld.Root, "src/Resources/Config/xmlConfig/ScenePointConfig.xml"))
-            .Replace("<TotalTime>150</TotalTime>", "<TotalTime>10</TotalTime>");
         foreach (string settings in new[] { "PropRace", "TimingRace" })
         {
-            TestWorld.ClearStatic(typeof(RaceModeFactory), "m_ScenePointMap");
-            RaceRun.Racing(settings, RaceRun.Profile, TestWorld.Overlay("Config/xmlConfig/ScenePointConfig.xml", shortRace));
+            TenSecondRace(settings);
             Input.SetControl("Accelerate", 1);
             Assert.True(RaceRun.Until(() => RaceRun.Mode.m_currentRaceState == ERaceState.GAME_OVER_RESULT_STATE, 11));
             RaceRun.Mode.ReStartGame();
