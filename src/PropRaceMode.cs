@@ -467,7 +467,10 @@ using UnityEngine;
                 {
                     m_bFade = true;
                 }
-                CameraManager.instance.ChangeNormal();
+                if (CameraManager.instance != null)
+                {
+                    CameraManager.instance.ChangeNormal();
+                }
                 
                 // The scene's fixed-update work is turned on when the countdown begins.
                 m_SceneRaceComp.m_bFixUpdate = true;
@@ -479,7 +482,7 @@ using UnityEngine;
                 // the start of the countdown.
                 ResetTimer();
             }
-            else
+            else if (CameraManager.instance != null)
             {
                 CameraManager.instance.Update();	
             }

@@ -65,13 +65,12 @@ internal abstract class RaceModeBase : IRaceMode
         
         //计算比赛起点信息
         InitStartPosition();
+        // Effects are installed before the cars are created, so each car's Init receives the
+        // effect root m_CarEffect.
+        InstallEffects();
         //子类可以在该方法里创建玩家角色和NPC角色
         CreatePlayerCar();
 
-        // Effects are installed after the cars are created, so m_CarEffect is still null when the
-        // cars' Init receives it in this order. An override that needs the effect root at car
-        // creation must build it earlier.
-        InstallEffects();
         //取得主摄像机
         m_MainCamera = GameObject.Find("MainCamera");
 
@@ -404,7 +403,7 @@ internal abstract class RaceModeBase : IRaceMode
         Shader fxshader = Shader.Find(".Garvobex/Sprite");
         if (null == fxshader)
         {
-            fxshader = Resources.Load("Shader/Sprite.shader") as Shader;
+            fxshader = Resources.Load("Shader/Sprite") as Shader;
         }
         Material material = new Material(fxshader);
         Texture2D t2d = Resources.Load("Effects/texture/Speedy") as Texture2D;
@@ -474,7 +473,10 @@ internal abstract class RaceModeBase : IRaceMode
     public virtual void Uninit()
     {
         //释放相机
-        CameraManager.instance.UnInit();
+        if (CameraManager.instance != null)
+        {
+            CameraManager.instance.UnInit();
+        }
 
         //释放碰撞
         CollisionLayer.Instance.RemoveAllColliders();

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 
 /// <summary>
@@ -136,22 +137,21 @@ public class RaceModeFactory
                         scenePoint.PropWay = propWay.InnerText;
                         scenePoint.SceneBox = sceneBox.InnerText;
                         scenePoint.RaceTrackPath = RaceTrackPath.InnerText;
-                        // The parse uses the current culture, so a locale that uses a decimal
-                        // comma would reject values like 1.5. Text that is not numeric throws and
-                        // is not caught.
+                        // The fractions are read with a period whatever the culture. Text that is
+                        // not numeric throws and is not caught.
                         scenePoint.Total_Blocks = int.Parse(TotalBlocks.InnerText);
                         scenePoint.Total_Laps = int.Parse(TotalLaps.InnerText);
-                        scenePoint.Total_Time = float.Parse(TotalTime.InnerText);
+                        scenePoint.Total_Time = float.Parse(TotalTime.InnerText, CultureInfo.InvariantCulture);
 
-                        scenePoint.Blk_One_MinX = float.Parse(Blk_One_MinX.InnerText);
-                        scenePoint.Blk_One_MaxX = float.Parse(Blk_One_MaxX.InnerText);
-                        scenePoint.Blk_One_MinZ = float.Parse(Blk_One_MinZ.InnerText);
-                        scenePoint.Blk_One_MaxZ = float.Parse(Blk_One_MaxZ.InnerText);
+                        scenePoint.Blk_One_MinX = float.Parse(Blk_One_MinX.InnerText, CultureInfo.InvariantCulture);
+                        scenePoint.Blk_One_MaxX = float.Parse(Blk_One_MaxX.InnerText, CultureInfo.InvariantCulture);
+                        scenePoint.Blk_One_MinZ = float.Parse(Blk_One_MinZ.InnerText, CultureInfo.InvariantCulture);
+                        scenePoint.Blk_One_MaxZ = float.Parse(Blk_One_MaxZ.InnerText, CultureInfo.InvariantCulture);
 
-                        scenePoint.Blk_Two_MinX = float.Parse(Blk_Two_MinX.InnerText);
-                        scenePoint.Blk_Two_MaxX = float.Parse(Blk_Two_MaxX.InnerText);
-                        scenePoint.Blk_Two_MinZ = float.Parse(Blk_Two_MinZ.InnerText);
-                        scenePoint.Blk_Two_MaxZ = float.Parse(Blk_Two_MaxZ.InnerText);
+                        scenePoint.Blk_Two_MinX = float.Parse(Blk_Two_MinX.InnerText, CultureInfo.InvariantCulture);
+                        scenePoint.Blk_Two_MaxX = float.Parse(Blk_Two_MaxX.InnerText, CultureInfo.InvariantCulture);
+                        scenePoint.Blk_Two_MinZ = float.Parse(Blk_Two_MinZ.InnerText, CultureInfo.InvariantCulture);
+                        scenePoint.Blk_Two_MaxZ = float.Parse(Blk_Two_MaxZ.InnerText, CultureInfo.InvariantCulture);
                         // If an ID appears twice, the first entry is kept and later ones are
                         // ignored without a message.
                         if (!m_ScenePointMap.ContainsKey(int.Parse(id.InnerText)))

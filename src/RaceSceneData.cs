@@ -183,7 +183,7 @@ public  class RaceSceneData
                 for (int j = 0; j < CarManager.Instance.GetCarCount(); j++)
                 {
                     Car otherCar = CarManager.Instance.GetCarByIndex(j);
-                    if (otherCar.ID == car.ID)
+                    if (null != otherCar && otherCar.ID == car.ID)
                     {
                         continue;
                     }
@@ -212,7 +212,7 @@ public  class RaceSceneData
                             rankData.Ranking -= 1;
                         }
                         else if (!data.IsFinish && rankData.CurLaps == data.CurLaps && rankData.TotalBlockNum == data.TotalBlockNum &&
-                            tempDic[car.ID] <= tempDic[otherCar.ID])
+                            (tempDic[car.ID] < tempDic[otherCar.ID] || tempDic[car.ID] == tempDic[otherCar.ID] && i < j))
                         {
                             rankData.Ranking -= 1;
                         }

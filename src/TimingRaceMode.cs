@@ -345,7 +345,10 @@ internal class TimingRaceMode : RaceModeBase
             {
                 m_bFade = true;
             }
-            CameraManager.instance.ChangeNormal();
+            if (CameraManager.instance != null)
+            {
+                CameraManager.instance.ChangeNormal();
+            }
             // Enabling fixed updates here is what lets physics and car sync start in SceneRace.
             m_SceneRaceComp.m_bFixUpdate = true;
             m_currentRaceState = ERaceState.START_TIME_COUNT_STATE;//接下来是倒计时状态
@@ -353,7 +356,10 @@ internal class TimingRaceMode : RaceModeBase
             ResetTimer();
             return;
         }
-        CameraManager.instance.Update();
+        if (CameraManager.instance != null)
+        {
+            CameraManager.instance.Update();
+        }
     }
 
     public override void RaceOver(bool over)

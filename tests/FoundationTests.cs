@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using CyvoRio;
 using Google.ProtocolBuffers;
@@ -24,6 +25,19 @@ public class FoundationTests
         ScenePointConfig port = RaceModeFactory.ScenePointMap[GameSceneID.SCENE_D_YACHT];
         Assert.Equal(3, port.Total_Laps);
         Assert.Equal("Track/Port", port.RaceTrackPath);
+
+        // A system whose culture writes a decimal comma still reads the config's periods.
+        string halves = File.ReadAllText(Path.Combine(TestWorld.Root, "src/Resources/Config/xmlConfig/ScenePointConfig.xml"))
+            .Replace("<TotalTime>150</TotalTime>", "<TotalTime>1.5</TotalTime>");
+        TestWorld.Reset(TestWorld.Overlay("Config/xmlConfig/ScenePointConfig.xml", halves));
+        TestWorld.ClearStatic(typeof(RaceModeFactory), "m_ScenePointMap");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        RaceModeFactory.Init();
+        CultureInfo.CurrentCulture = culture;
+        float time = RaceModeFactory.ScenePointMap[GameSceneID.SCENE_D_YACHT].Total_Time;
+        TestWorld.ClearStatic(typeof(RaceModeFactory), "m_ScenePointMap");
+        Assert.Equal(1.5f, time);
     }
 
     [Fact]

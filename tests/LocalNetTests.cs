@@ -258,9 +258,9 @@ public class LocalNetTests : IDisposable
         net.StopServer();
         Assert.True(net.IsStandAlone);
         Assert.Equal("", net.ClientPeerId);
-        m_Others["Ann"].LocalNet.SessionManager.BroadCastMsgPacket(Time("late"), true);
-        Until(() => m_Got.Contains("game:late"));
-        Assert.Equal("", net.RecvNowTime);
+        // The host's net stops with the server: the player's session ends.
+        Until(() => m_Got.Exists(got => got.StartsWith("Ann left by")));
+        Assert.Null(NetHandlerRegistry.Instance.FindHandler("MsgIntoBackground"));
 
         net.StartClient();
         net.StopServer();

@@ -100,5 +100,23 @@ public class RaceTests
             Assert.True(RaceRun.Until(() => RaceRun.Mode.m_currentRaceState == ERaceState.GAME_OVER_RESULT_STATE, 2));
             TestWorld.ClearStatic(typeof(RaceModeFactory), "m_ScenePointMap");
         }
+
+        // A track without the intro camera's manager still goes from its intro to the race, and is left.
+        foreach (string settings in new[] { "PropRace", "TimingRace" })
+        {
+            StringWriter log = RaceRun.Start(settings, RaceRun.Profile);
+            EngineHost.SceneBuilder = level =>
+            {
+                Scenes.Build(level);
+                if (null != GameObject.Find("MainCamera"))
+                    Object.Destroy(GameObject.Find("MainCamera").GetComponent<CameraManager>());
+                CameraManager.instance = null;
+            };
+            RaceRun.Run(0.1f);
+            Input.SetControl("Skip", 1);
+            Assert.True(RaceRun.Until(() => RaceRun.Mode.m_currentRaceState == ERaceState.START_RACE_STATE, 8));
+            ((IRaceLogicModule)CFrameWork.GetFrameWork().GetModule(enmModuleID.MI_RACELOGIC)).DestroyGame();
+            Assert.DoesNotContain("ERROR", log.ToString());
+        }
     }
 }

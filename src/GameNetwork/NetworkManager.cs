@@ -183,6 +183,7 @@ namespace GameNetwork
             NetHandlerRegistry.Instance.UnregistHandler<MsgOnPeerDisconnect>(OnPeerDisconnected);
             NetHandlerRegistry.Instance.UnregistHandler<MsgNowTime>(OnRecvTime);
             NetHandlerRegistry.Instance.UnregistHandler<MsgIntoBackground>(OnOtherIntoBackground);
+            LocalNetFactory.Instance.LocalNet.StopClient();
 
             AvailableServers.Clear();
             this.ConnectionType = (int)ConnectType.eCT_StandAlone;
