@@ -124,10 +124,6 @@ public class AppMain : MonoBehaviour
         SceneManager.Instance.LoadLevel((int)SceneId.MainMenu);
         NetworkManager.Instance.StopServer();
         NetworkManager.Instance.StopClient();
-        if (null != LocalNetFactory.Instance.LocalNet)
-        {
-            LocalNetFactory.Instance.LocalNet.StopClient();
-        }
         GameDataManager.Instance.Clear();
         if (null != alert)
         {
