@@ -273,7 +273,7 @@ using UnityEngine;
                         SoundManager.Instance.StopSound(10001);
                         // This runs on every countdown frame, so the stop and the volume are
                         // reapplied each time.
-                        SoundManager.Instance.SetVolumn(10001, 0.5f);
+                        SoundManager.Instance.SetVolume(10001, 0.5f);
                         UpdateGameStartCounter();
                     }
                     break;

@@ -258,8 +258,8 @@ internal abstract class RaceModeBase : IRaceMode
                 
                 foreach (MeshCollider road in roads)
                 {
-                    CStaticCollisionBody kColider = new CStaticCollisionBody(road.gameObject, EnmCollisionLayer.CL_GROUND);
-                    CollisionLayer.Instance.AddCollider(kColider);
+                    CStaticCollisionBody kCollider = new CStaticCollisionBody(road.gameObject, EnmCollisionLayer.CL_GROUND);
+                    CollisionLayer.Instance.AddCollider(kCollider);
                 }
             }
         }
@@ -275,8 +275,8 @@ internal abstract class RaceModeBase : IRaceMode
 
                 foreach (MeshCollider road in speedroads)
                 {
-                    CStaticCollisionBody kColider = new CStaticCollisionBody(road.gameObject, EnmCollisionLayer.CL_GROUND);
-                    CollisionLayer.Instance.AddCollider(kColider);
+                    CStaticCollisionBody kCollider = new CStaticCollisionBody(road.gameObject, EnmCollisionLayer.CL_GROUND);
+                    CollisionLayer.Instance.AddCollider(kCollider);
                 }
             }
         }
@@ -290,9 +290,9 @@ internal abstract class RaceModeBase : IRaceMode
 
                 foreach (Collider c in coll)
                 {
-                    CStaticCollisionBody kColider = new
+                    CStaticCollisionBody kCollider = new
                         CStaticCollisionBody(c.gameObject, EnmCollisionLayer.CL_GARDBAR);
-                    CollisionLayer.Instance.AddCollider(kColider);
+                    CollisionLayer.Instance.AddCollider(kCollider);
                     // The tag is changed at run time, so scene data does not need to set
                     // COL_GARDBAR on guard-rail objects in advance.
                     c.tag = "COL_GARDBAR";
@@ -310,11 +310,11 @@ internal abstract class RaceModeBase : IRaceMode
                 foreach (Collider c in coll)
                 {
                     // Trees are the only static bodies created with the extra 2.0 argument.
-                    CStaticCollisionBody kColider = new CStaticCollisionBody(
+                    CStaticCollisionBody kCollider = new CStaticCollisionBody(
                         c.gameObject,
                         EnmCollisionLayer.CL_TREE,
                         2.0f);
-                    CollisionLayer.Instance.AddCollider(kColider);
+                    CollisionLayer.Instance.AddCollider(kCollider);
                     c.tag = "Tree";
                 }
             }
@@ -330,9 +330,9 @@ internal abstract class RaceModeBase : IRaceMode
 
                 foreach (MeshCollider prop in props)
                 {
-                    CStaticCollisionBody kColider = new
+                    CStaticCollisionBody kCollider = new
                         CStaticCollisionBody(prop.gameObject, EnmCollisionLayer.CL_OBSTACLE);
-                    CollisionLayer.Instance.AddCollider(kColider);
+                    CollisionLayer.Instance.AddCollider(kCollider);
                 }
             }
         }
@@ -345,8 +345,8 @@ internal abstract class RaceModeBase : IRaceMode
             MeshCollider mc = waterColliders1.transform.GetComponent<MeshCollider>();
             if (null != mc)
             {
-                CTerrainCollisionBody kColiider = new CTerrainCollisionBody(mc.gameObject, EnmCollisionLayer.CL_DEEPWATER);
-                CollisionLayer.Instance.AddCollider(kColiider);
+                CTerrainCollisionBody kCollider = new CTerrainCollisionBody(mc.gameObject, EnmCollisionLayer.CL_DEEPWATER);
+                CollisionLayer.Instance.AddCollider(kCollider);
             }
         }
 
@@ -356,8 +356,8 @@ internal abstract class RaceModeBase : IRaceMode
             MeshCollider mc = waterColliders2.transform.GetComponent<MeshCollider>();
             if (null != mc)
             {
-                CTerrainCollisionBody kColiider = new CTerrainCollisionBody(mc.gameObject, EnmCollisionLayer.CL_SHALLOWWATER);
-                CollisionLayer.Instance.AddCollider(kColiider);
+                CTerrainCollisionBody kCollider = new CTerrainCollisionBody(mc.gameObject, EnmCollisionLayer.CL_SHALLOWWATER);
+                CollisionLayer.Instance.AddCollider(kCollider);
             }
         }
     }
@@ -636,7 +636,7 @@ internal abstract class RaceModeBase : IRaceMode
                     playerData.IsFinish = true;
                     RaceSceneData.SetPlayerData((ulong)m_HeroCar.ID, playerData);
                 }
-                TSingleton<PropManager>.Instance.DestrotyPropBox();
+                TSingleton<PropManager>.Instance.DestroyPropBox();
             }
 
             m_HeroCar.LockMovement(true);

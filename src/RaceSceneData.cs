@@ -143,9 +143,9 @@ public  class RaceSceneData
                     a = c;
                 }
 
-                Vector2 towordGoal = a - pos;
+                Vector2 towardGoal = a - pos;
 
-                float distance = towordGoal.magnitude;
+                float distance = towardGoal.magnitude;
                 if (RaceWorld.Instance.RacingLine != null && num != RaceWorld.Instance.RacingLine.EndIndex)
                 {
                     distance = distance + RaceWorld.Instance.RacingLine.Node(num).DistanceFromGoal;
@@ -293,7 +293,7 @@ public  class RaceSceneData
         return false;
     }
 
-    public static float CarDisance(int carID)
+    public static float CarDistance(int carID)
     {
         PlayerData data = new PlayerData();
         if (RaceSceneData.GetPlayerData((ulong)carID, ref data))

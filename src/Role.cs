@@ -6,7 +6,7 @@ public class Role
 {
 	public GameObject m_RoleModel;
     private SkinnedMeshRenderer[] m_SkinMeshRenders;
-    private MeshRenderer[] m_MehsRenders;
+    private MeshRenderer[] m_MeshRenders;
     public Transform m_Parent = null;
     public bool m_CurrentFlag;
     public string m_CurrentName;
@@ -43,7 +43,7 @@ public class Role
             }
 			
 			m_SkinMeshRenders = m_RoleModel.transform.GetComponentsInChildren<SkinnedMeshRenderer>();
-            m_MehsRenders = m_RoleModel.transform.GetComponentsInChildren<MeshRenderer>();
+            m_MeshRenders = m_RoleModel.transform.GetComponentsInChildren<MeshRenderer>();
             InitSoundMap(type);
 		}
 		
@@ -80,13 +80,13 @@ public class Role
             }
 
             m_SkinMeshRenders = m_RoleModel.transform.GetComponentsInChildren<SkinnedMeshRenderer>();
-            m_MehsRenders = m_RoleModel.transform.GetComponentsInChildren<MeshRenderer>();
+            m_MeshRenders = m_RoleModel.transform.GetComponentsInChildren<MeshRenderer>();
             InitSoundMap(type);
 		}
 	}
     public static string THROW_PROP = "throw_prop";
     public static string SCREAM_LOW = "scream_low";
-    public static string SCREAM_HIGHT = "scream_high";
+    public static string SCREAM_HIGH = "scream_high";
     public static string SUCCESS = "success";
     public static string FAIL = "fail";
     public static string SELECT = "select";
@@ -105,7 +105,7 @@ public class Role
             case RoleType.EBear:
                 m_SoundMap.Add(SELECT, 30301);
                 m_SoundMap.Add(SCREAM_LOW, 30307);
-                m_SoundMap.Add(SCREAM_HIGHT, 30302);
+                m_SoundMap.Add(SCREAM_HIGH, 30302);
                 m_SoundMap.Add(SUCCESS, 30304);
                 m_SoundMap.Add(FAIL, 30310);
                 m_SoundMap.Add(HAPPY_ONE, 30306);
@@ -117,7 +117,7 @@ public class Role
             case RoleType.EKuLa:
                 m_SoundMap.Add(SELECT, 30601);
                 m_SoundMap.Add(SCREAM_LOW, 30602);
-                m_SoundMap.Add(SCREAM_HIGHT, 30605);
+                m_SoundMap.Add(SCREAM_HIGH, 30605);
                 m_SoundMap.Add(SUCCESS, 30610);
                 m_SoundMap.Add(FAIL, 30603);
                 m_SoundMap.Add(HAPPY_ONE, 30606);
@@ -129,7 +129,7 @@ public class Role
             case RoleType.EMmt:
                 m_SoundMap.Add(SELECT, 30405);
                 m_SoundMap.Add(SCREAM_LOW, 30402);
-                m_SoundMap.Add(SCREAM_HIGHT, 30403);
+                m_SoundMap.Add(SCREAM_HIGH, 30403);
                 m_SoundMap.Add(SUCCESS, 30404);
                 m_SoundMap.Add(FAIL, 30410);
                 m_SoundMap.Add(HAPPY_ONE, 30406);
@@ -141,7 +141,7 @@ public class Role
             case RoleType.EMolele:
                 m_SoundMap.Add(SELECT, 30501);
                 m_SoundMap.Add(SCREAM_LOW, 30502);
-                m_SoundMap.Add(SCREAM_HIGHT, 30503);
+                m_SoundMap.Add(SCREAM_HIGH, 30503);
                 m_SoundMap.Add(SUCCESS, 30504);
                 m_SoundMap.Add(FAIL, 30505);
                 m_SoundMap.Add(HAPPY_ONE, 30506);
@@ -153,7 +153,7 @@ public class Role
             case RoleType.EMomo:
                 m_SoundMap.Add(SELECT, 30101);
                 m_SoundMap.Add(SCREAM_LOW, 30102);
-                m_SoundMap.Add(SCREAM_HIGHT, 30103);
+                m_SoundMap.Add(SCREAM_HIGH, 30103);
                 m_SoundMap.Add(SUCCESS, 30107);
                 m_SoundMap.Add(FAIL, 30105);
                 m_SoundMap.Add(HAPPY_ONE, 30106);
@@ -165,7 +165,7 @@ public class Role
             case RoleType.ERk:
                 m_SoundMap.Add(SELECT, 30201);
                 m_SoundMap.Add(SCREAM_LOW, 30202);
-                m_SoundMap.Add(SCREAM_HIGHT, 30205);
+                m_SoundMap.Add(SCREAM_HIGH, 30205);
                 m_SoundMap.Add(SUCCESS, 30204);
                 m_SoundMap.Add(FAIL, 30205);
                 m_SoundMap.Add(HAPPY_ONE, 30206);
@@ -177,7 +177,7 @@ public class Role
             default:
                 m_SoundMap.Add(SELECT, 30201);
                 m_SoundMap.Add(SCREAM_LOW, 30202);
-                m_SoundMap.Add(SCREAM_HIGHT, 30205);
+                m_SoundMap.Add(SCREAM_HIGH, 30205);
                 m_SoundMap.Add(SUCCESS, 30204);
                 m_SoundMap.Add(FAIL, 30205);
                 m_SoundMap.Add(HAPPY_ONE, 30206);
@@ -480,9 +480,9 @@ public class Role
                     }
                 }
 
-                if (m_MehsRenders != null)
+                if (m_MeshRenders != null)
                 {
-                    foreach (MeshRenderer render in m_MehsRenders)
+                    foreach (MeshRenderer render in m_MeshRenders)
                     {
                         render.enabled = value;
                     }

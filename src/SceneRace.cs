@@ -104,9 +104,9 @@ public class SceneRace
             m_iRaceMode.UpdateMode();
             m_iRaceMode.UpdateUI();
         }
-        if (SmoothCameraWithBumper.Instacne != null)
+        if (SmoothCameraWithBumper.Instance != null)
         {
-            SmoothCameraWithBumper.Instacne.UpdateEx();
+            SmoothCameraWithBumper.Instance.UpdateEx();
         }
         Utility.CPU_Profile_End_X("m_iRaceMode.UpdateMode = ");
     }
@@ -131,9 +131,9 @@ public class SceneRace
             }
         }
         Utility.CPU_Profile_End("Engine:UpdatePhysx = ");
-        if (SmoothCameraWithBumper.Instacne != null)
+        if (SmoothCameraWithBumper.Instance != null)
         {
-            SmoothCameraWithBumper.Instacne.FixedUpdateEx();//当前玩家的摄像机逻辑控制
+            SmoothCameraWithBumper.Instance.FixedUpdateEx();//当前玩家的摄像机逻辑控制
         }
         Utility.CPU_Profile_End("SmoothCameraWithBumper:UpdatePhysx = ");
 

@@ -10,7 +10,7 @@ public class SelectedRole
     public Transform m_Parent;
     SkinnedMeshRenderer[] m_SkinMeshRenders;
 
-    MeshRenderer[] m_MehsRenders;
+    MeshRenderer[] m_MeshRenders;
 
     string m_PreAnimClipName = string.Empty;
  
@@ -30,7 +30,7 @@ public class SelectedRole
             // Renderers are cached once here, so children added after construction are not
             // affected by Enabled.
             m_SkinMeshRenders = m_RoleModel.transform.GetComponentsInChildren<SkinnedMeshRenderer>();
-            m_MehsRenders = m_RoleModel.transform.GetComponentsInChildren<MeshRenderer>();
+            m_MeshRenders = m_RoleModel.transform.GetComponentsInChildren<MeshRenderer>();
             if (null != m_RoleModel.transform.FindChild("Bip root"))
             {
                 MeshRenderer[] meshRenders = m_RoleModel.transform.FindChild("Bip root").GetComponentsInChildren<MeshRenderer>();
@@ -55,7 +55,7 @@ public class SelectedRole
         Object.DestroyImmediate(m_RoleModel, true);//销毁立即
         m_RoleModel = null;
         m_Parent = null;
-        m_MehsRenders = null;
+        m_MeshRenders = null;
         m_SkinMeshRenders = null;
 
 
@@ -211,9 +211,9 @@ public class SelectedRole
                         render.enabled = value;
                     }
                 }
-                if (null != m_MehsRenders)
+                if (null != m_MeshRenders)
                 {
-                    foreach (MeshRenderer render in m_MehsRenders)
+                    foreach (MeshRenderer render in m_MeshRenders)
                     {
                         render.enabled = value;
                     }

@@ -178,7 +178,7 @@ internal class TimingRaceMode : RaceModeBase
 			case ERaceState.START_TIME_COUNT_STATE:
                 // Stops the intro music while the countdown runs.
                 SoundManager.Instance.StopSound(10001);
-				SoundManager.Instance.SetVolumn(10001, 0.5f);
+				SoundManager.Instance.SetVolume(10001, 0.5f);
 				UpdateGameStartCounter();//更新开始倒计时
 			break;
 			// The first racing frame starts the background music and calls RaceOver(false), which

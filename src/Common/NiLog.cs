@@ -53,7 +53,7 @@ public static class Utility
     /// <summary>
     /// The first object of that name below parent, at any depth.
     /// </summary>
-    public static Transform FindChildTranform(Transform parent, string name)
+    public static Transform FindChildTransform(Transform parent, string name)
     {
         foreach (Transform child in parent.GetComponentsInChildren<Transform>())
         {

@@ -58,7 +58,7 @@ namespace GameLogic
                 m_bDeviceToggle = false;
             }
                        
-            string currentLnaguage = AppMain.Instance.GetCurrentSystemLanguage();
+            string currentLanguage = AppMain.Instance.GetCurrentSystemLanguage();
             string GameLookName = string.Empty;
             if (m_bDeviceToggle)
             {
@@ -72,15 +72,15 @@ namespace GameLogic
                 
             }
 
-            if (currentLnaguage == "en")
+            if (currentLanguage == "en")
             {
                 GameLookName = GameLookName + "-en";
             }
-            else if (currentLnaguage == "zh-Hans")
+            else if (currentLanguage == "zh-Hans")
             {
                 GameLookName = GameLookName + "-zh-Hans";
             }
-            else if (currentLnaguage == "zh-Hant")
+            else if (currentLanguage == "zh-Hant")
             {
                 GameLookName = GameLookName + "-zh-Hant";
             }

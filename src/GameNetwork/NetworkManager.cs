@@ -132,7 +132,7 @@ namespace GameNetwork
                 string displayName = LocalUserConfig.Instance.userName;
                 LocalNetFactory.Instance.LocalNet.StartClientAndSearchServer(displayName);
                 LocalNetFactory.Instance.LocalNet.StopClient();
-                isNetworkAvaliable = true;
+                isNetworkAvailable = true;
             }
         }
 
@@ -413,17 +413,17 @@ namespace GameNetwork
         /// <summary>
         /// Starts true, so platforms that never run Init report the network as available.
         /// </summary>
-        private bool isNetworkAvaliable = true;//联网是否成功
+        private bool isNetworkAvailable = true;//联网是否成功
 
-        public bool IsNetworkAvaliable
+        public bool IsNetworkAvailable
         {
             get
             {
-                return isNetworkAvaliable;
+                return isNetworkAvailable;
             }
             set
             {
-                isNetworkAvaliable = value;
+                isNetworkAvailable = value;
             }
         }
         /// <summary>

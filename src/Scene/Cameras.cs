@@ -65,7 +65,7 @@ public class CameraManager : MonoBehaviour
 /// </summary>
 public class SmoothCameraWithBumper : MonoBehaviour
 {
-    public static SmoothCameraWithBumper Instacne = null;
+    public static SmoothCameraWithBumper Instance = null;
 
     public float distance = 8.0f;
     public float height = 3.0f;
@@ -73,7 +73,7 @@ public class SmoothCameraWithBumper : MonoBehaviour
 
     void Awake()
     {
-        Instacne = this;
+        Instance = this;
     }
 
     private bool Follow(out Car hero)

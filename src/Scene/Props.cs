@@ -80,7 +80,7 @@ public class PropManager : TSingleton<PropManager>
         }
     }
 
-    public void DestrotyPropBox()
+    public void DestroyPropBox()
     {
         foreach (GameObject box in m_Boxes)
         {
@@ -91,7 +91,7 @@ public class PropManager : TSingleton<PropManager>
 
     public void Clear()
     {
-        DestrotyPropBox();
+        DestroyPropBox();
     }
 
     public void UnInit()

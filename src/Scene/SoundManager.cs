@@ -69,7 +69,7 @@ public class SoundManager
         }
     }
 
-    public void SetVolumn(int id, float volume)
+    public void SetVolume(int id, float volume)
     {
         GetSound(id).volume = volume;
     }

@@ -2,16 +2,16 @@ using UnityEngine;
 
 //组合类，用于将两个对象深度结合，我们这里特指角色和车
 
-public class RoleCarCopositer
+public class RoleCarCompositer
 {
 	/// <summary>
 	/// Seats the role at the car's "seat" child and registers it with the car; isHero is not used.
 	/// </summary>
-	public RoleCarCopositer(Role role, GameObject car, bool isHero)
+	public RoleCarCompositer(Role role, GameObject car, bool isHero)
 	{
         if (role != null && null != car)
 		{            
-            role.Parent = Utility.FindChildTranform(car.transform, "seat");
+            role.Parent = Utility.FindChildTransform(car.transform, "seat");
 			
 			Car gameCar = car.GetComponent<Car>();
 
@@ -40,11 +40,11 @@ public class RoleCarCompositerFactory
         }
     }
 
-    public RoleCarCopositer CreateCompositer(Role role, GameObject car, bool isHero)
+    public RoleCarCompositer CreateCompositer(Role role, GameObject car, bool isHero)
     {
         if (role != null && null != car)
         {
-            return new RoleCarCopositer(role, car, isHero);
+            return new RoleCarCompositer(role, car, isHero);
         }
         return null;
     }
