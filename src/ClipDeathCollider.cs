@@ -25,8 +25,8 @@ public class ClipDeathCollider : MonoBehaviour {
     {
 
         //判断碰撞物体是否是在碰撞程序中的车辆
-        Car scar = CarUtil.FindCarInCollision(other);
-        if (null != scar)
+        Car car = CarUtil.FindCarInCollision(other);
+        if (null != car)
         {
             // Hits from a car's background or view trigger layers are ignored, so only its body
             // starts a teleport.
@@ -38,17 +38,17 @@ public class ClipDeathCollider : MonoBehaviour {
             ABMessageData cmdMsg = new COM_DATA();
             ((COM_DATA)cmdMsg).iValue = (int)COM_DATA.Type.BVALUE_MOVEPOS;
 
-            ((COM_DATA)cmdMsg).vValue = scar.GetPosition();
+            ((COM_DATA)cmdMsg).vValue = car.GetPosition();
 
             // m_ClipDeath chooses which teleport message is sent. Both carry the car's current
             // position.
             if (m_ClipDeath)
             {
-                CTMessagePipeline.sendMessage(scar, COM_MESSAGE.TELEPORT_CLIP_DEATH, ref cmdMsg);
+                CTMessagePipeline.sendMessage(car, COM_MESSAGE.TELEPORT_CLIP_DEATH, ref cmdMsg);
             }
             else
             {
-                CTMessagePipeline.sendMessage(scar, COM_MESSAGE.TELEPORT_CUSTOM, ref cmdMsg);
+                CTMessagePipeline.sendMessage(car, COM_MESSAGE.TELEPORT_CUSTOM, ref cmdMsg);
             } 
         }
        

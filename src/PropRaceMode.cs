@@ -318,12 +318,12 @@ using UnityEngine;
         {
             // The timer stops at exactly TotalTime(). For example, with a total of 180 s and a
             // frame that pushes the spend time to 180.02 s, it is stored as 180 and the race ends.
-            m_iSpendTime += Time.deltaTime;
+            m_fSpendTime += Time.deltaTime;
 
             //>>时间到，比赛结束
-            if (m_iSpendTime >= TotalTime())
+            if (m_fSpendTime >= TotalTime())
             {
-                m_iSpendTime = TotalTime();
+                m_fSpendTime = TotalTime();
                 // The state changes before RaceOver, so the next UpdateMode no longer runs the
                 // race logic.
                 m_currentRaceState = ERaceState.GAME_OVER_RESULT_STATE;

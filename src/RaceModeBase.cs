@@ -27,7 +27,7 @@ internal abstract class RaceModeBase : IRaceMode
 
     protected bool m_RaceOver;
     protected bool m_BgSoundPlayed;
-    protected float m_iSpendTime;
+    protected float m_fSpendTime;
 
     protected Quaternion m_kStartRotation;  //起始旋转信息
     
@@ -92,7 +92,7 @@ internal abstract class RaceModeBase : IRaceMode
     /// </summary>
     protected virtual void CreatePlayerCar()
     {
-        UserInfo mUserInfo = LocalUserInfo.Instance.UserInfo;
+        UserInfo userInfo = LocalUserInfo.Instance.UserInfo;
 
         GameObject car = TSingleton<CarManager>.Instance.CreateCar(
                                     0,
@@ -100,7 +100,7 @@ internal abstract class RaceModeBase : IRaceMode
                                     "LocalPlayer",
                                     StartPosition(0),
                                     StartRotation,
-                                    (CarModeType)mUserInfo.CarId);
+                                    (CarModeType)userInfo.CarId);
 
         if (null != car)
         {
@@ -124,7 +124,7 @@ internal abstract class RaceModeBase : IRaceMode
                 "LocalPlayer",
                 new Vector3(0.0f, 0.0f, 0.0f),
                 new Quaternion(),
-                (RoleType)mUserInfo.UserId);
+                (RoleType)userInfo.UserId);
 
             RoleCarCompositerFactory.Instance.CreateCompositer(heroRole, carobj, true);
         }
@@ -142,13 +142,13 @@ internal abstract class RaceModeBase : IRaceMode
     protected void CreateNPCCars()
     {
         Dictionary<int, RoleType> newDict = new Dictionary<int, RoleType>();
-        UserInfo mUserInfo = LocalUserInfo.Instance.UserInfo;
+        UserInfo userInfo = LocalUserInfo.Instance.UserInfo;
         // There are six characters and five NPC slots. Leaving out the player's character leaves
         // exactly five, so every slot gets a kart. If the player's car is none of the six, the
         // sixth character is never placed.
         for (int i = 1; i < 6; i++)
         {
-            if (mUserInfo.CarId != (int)CarModeType.CAR_RK && !newDict.ContainsValue(RoleType.ERk))
+            if (userInfo.CarId != (int)CarModeType.CAR_RK && !newDict.ContainsValue(RoleType.ERk))
             {
                 TSingleton<CarManager>.Instance.CreateCar(
                         i,
@@ -161,7 +161,7 @@ internal abstract class RaceModeBase : IRaceMode
                 // car with the matching NPC role by index.
                 newDict.Add(i, RoleType.ERk);
             }
-            else if (mUserInfo.CarId != (int)CarModeType.CAR_BEAR && !newDict.ContainsValue(RoleType.EBear))
+            else if (userInfo.CarId != (int)CarModeType.CAR_BEAR && !newDict.ContainsValue(RoleType.EBear))
             {
                 TSingleton<CarManager>.Instance.CreateCar(
                         i,
@@ -172,7 +172,7 @@ internal abstract class RaceModeBase : IRaceMode
                         CarModeType.CAR_BEAR);
                 newDict.Add(i, RoleType.EBear);
             }
-            else if (mUserInfo.CarId != (int)CarModeType.CAR_MOLELE && !newDict.ContainsValue(RoleType.EMolele))
+            else if (userInfo.CarId != (int)CarModeType.CAR_MOLELE && !newDict.ContainsValue(RoleType.EMolele))
             {
                 TSingleton<CarManager>.Instance.CreateCar(
                         i,
@@ -182,7 +182,7 @@ internal abstract class RaceModeBase : IRaceMode
                         CarModeType.CAR_MOLELE);
                 newDict.Add(i, RoleType.EMolele);
             }
-            else if (mUserInfo.CarId != (int)CarModeType.CAR_RADI && !newDict.ContainsValue(RoleType.EMmt))
+            else if (userInfo.CarId != (int)CarModeType.CAR_RADI && !newDict.ContainsValue(RoleType.EMmt))
             {
                 TSingleton<CarManager>.Instance.CreateCar(
                         i,
@@ -193,7 +193,7 @@ internal abstract class RaceModeBase : IRaceMode
                         CarModeType.CAR_RADI);
                 newDict.Add(i, RoleType.EMmt);
             }
-            else if (mUserInfo.CarId != (int)CarModeType.CAR_KULA && !newDict.ContainsValue(RoleType.EKuLa))
+            else if (userInfo.CarId != (int)CarModeType.CAR_KULA && !newDict.ContainsValue(RoleType.EKuLa))
             {
                 TSingleton<CarManager>.Instance.CreateCar(
                         i,
@@ -204,7 +204,7 @@ internal abstract class RaceModeBase : IRaceMode
                         CarModeType.CAR_KULA);
                 newDict.Add(i, RoleType.EKuLa);
             }
-            else if (mUserInfo.CarId != (int)CarModeType.CAR_MOMO && !newDict.ContainsValue(RoleType.EMomo))
+            else if (userInfo.CarId != (int)CarModeType.CAR_MOMO && !newDict.ContainsValue(RoleType.EMomo))
             {
                 TSingleton<CarManager>.Instance.CreateCar(
                         i,
@@ -394,11 +394,11 @@ internal abstract class RaceModeBase : IRaceMode
         // The FX_Root holds the three effect managers. It is handed to each car's Init as
         // m_CarEffect.
         m_CarEffect = new GameObject("FX_Root");
-        GameObject shadow = new GameObject("FX_MgrShadow");
-        shadow.transform.parent = m_CarEffect.transform;
+        GameObject fxObject = new GameObject("FX_MgrShadow");
+        fxObject.transform.parent = m_CarEffect.transform;
 
-        shadow = new GameObject("FX_MgrSprite");
-        shadow.transform.parent = m_CarEffect.transform;
+        fxObject = new GameObject("FX_MgrSprite");
+        fxObject.transform.parent = m_CarEffect.transform;
         // If the shader cannot be found by name, the code falls back to loading it from Resources.
         Shader fxshader = Shader.Find(".Garvobex/Sprite");
         if (null == fxshader)
@@ -408,14 +408,14 @@ internal abstract class RaceModeBase : IRaceMode
         Material material = new Material(fxshader);
         Texture2D t2d = Resources.Load("Effects/texture/Speedy") as Texture2D;
         material.SetTexture("_MainTex", t2d);
-        MgrSprite mgrSprite = shadow.AddComponent<MgrSprite>();
+        MgrSprite mgrSprite = fxObject.AddComponent<MgrSprite>();
         // The 32 passed here goes into the sprite manager's Init. The speed-line effect draws
         // through this manager.
         mgrSprite.Init(material, 32, CameraClearFlags.Nothing);
 
-        shadow = new GameObject("FX_Speedy");
-        shadow.transform.parent = m_CarEffect.transform;
-        FXSpeedy speedy = shadow.AddComponent<FXSpeedy>();
+        fxObject = new GameObject("FX_Speedy");
+        fxObject.transform.parent = m_CarEffect.transform;
+        FXSpeedy speedy = fxObject.AddComponent<FXSpeedy>();
         speedy.Init(mgrSprite);
     }
 
@@ -678,7 +678,7 @@ internal abstract class RaceModeBase : IRaceMode
             }
         }
 
-        m_iSpendTime = 0;
+        m_fSpendTime = 0;
         ResetTimer();
     }
 

@@ -11,8 +11,8 @@ public  class RaceSceneData
 
 	private static Dictionary<ulong,PlayerData> _playerDataDictionary = new Dictionary<ulong, PlayerData>();
 
-    private static Dictionary<int, float> tempDic = new Dictionary<int, float>();
-    private static Dictionary<int, Car> tempCarDic = new Dictionary<int, Car>();
+    private static Dictionary<int, float> distanceByCarId = new Dictionary<int, float>();
+    private static Dictionary<int, Car> carByRanking = new Dictionary<int, Car>();
     /// <summary>
     /// Shared scratch slots reused by UpdateRaceData to avoid per-frame allocations; nothing here
     /// is reentrant.
@@ -73,8 +73,8 @@ public  class RaceSceneData
         if (raceMode == null)
             return;
 
-        tempCarDic.Clear();
-        tempDic.Clear();
+        carByRanking.Clear();
+        distanceByCarId.Clear();
         for (int i = 0; i < CarManager.Instance.GetCarCount(); i++)
         {
             Car car = CarManager.Instance.GetCarByIndex(i);
@@ -115,7 +115,7 @@ public  class RaceSceneData
                 if (data.CurLaps > raceMode.TotalLap())
                 {
                     // A finished car is saved here and skipped later in this pass, so it gets no
-                    // distance entry in tempDic.
+                    // distance entry in distanceByCarId.
                     data.IsFinish = true;
                     RaceSceneData.SetPlayerData((ulong)car.ID, data);
                     if (car.isHero)
@@ -158,13 +158,14 @@ public  class RaceSceneData
                 }
 
                 data.m_Distance = distance;
-                // Throws on a duplicate car ID, since tempDic is cleared only once per call.
-                tempDic.Add(car.ID, distance);
+                // Throws on a duplicate car ID, since distanceByCarId is cleared only once per
+                // call.
+                distanceByCarId.Add(car.ID, distance);
                 // Remembers which car held each previous rank, used below to pick the car just
                 // overtaken.
-                if (!tempCarDic.ContainsKey(data.Ranking))
+                if (!carByRanking.ContainsKey(data.Ranking))
                 {
-                    tempCarDic.Add(data.Ranking, car);
+                    carByRanking.Add(data.Ranking, car);
                 }
 
                 SetPlayerData((ulong)car.ID, data);
@@ -212,7 +213,7 @@ public  class RaceSceneData
                             rankData.Ranking -= 1;
                         }
                         else if (!data.IsFinish && rankData.CurLaps == data.CurLaps && rankData.TotalBlockNum == data.TotalBlockNum &&
-                            (tempDic[car.ID] < tempDic[otherCar.ID] || tempDic[car.ID] == tempDic[otherCar.ID] && i < j))
+                            (distanceByCarId[car.ID] < distanceByCarId[otherCar.ID] || distanceByCarId[car.ID] == distanceByCarId[otherCar.ID] && i < j))
                         {
                             rankData.Ranking -= 1;
                         }
@@ -225,9 +226,9 @@ public  class RaceSceneData
                 // held the new rank before.
                 if (pre > rankData.Ranking)
                 {
-                    if (tempCarDic.ContainsKey(rankData.Ranking))
+                    if (carByRanking.ContainsKey(rankData.Ranking))
                     {
-                        Car other = tempCarDic[rankData.Ranking];
+                        Car other = carByRanking[rankData.Ranking];
                         if (null != other)
                         {
                             Vector3 direct = other.transform.position - car.transform.position;

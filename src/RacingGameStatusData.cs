@@ -288,15 +288,15 @@ public class GameHallData
 	//RoomData functions
 	public void AddRoomData(RoomData  roomData)
 	{
-		byte _currentLevel = m_CurrentChannel;
-		if (!_hallDictionary.ContainsKey (_currentLevel)) {
+		byte _currentChannel = m_CurrentChannel;
+		if (!_hallDictionary.ContainsKey (_currentChannel)) {
 			Dictionary<ushort,RoomData> _roomDic = new Dictionary<ushort,RoomData > ();
 			_roomDic.Add(roomData.RoomId,roomData);
-			_hallDictionary.Add(_currentLevel,_roomDic);
+			_hallDictionary.Add(_currentChannel,_roomDic);
 		}
 		else
 		{
-			Dictionary<ushort,RoomData> _roomDic=_hallDictionary[_currentLevel];
+			Dictionary<ushort,RoomData> _roomDic=_hallDictionary[_currentChannel];
 			if(_roomDic.ContainsKey(roomData.RoomId))
 			{
 				_roomDic[roomData.RoomId]=roomData;
@@ -316,23 +316,23 @@ public class GameHallData
 	
 	/// <summary>
 	/// Returns the stored dictionary itself, so changes made by the caller show up in the lobby
-	/// data. An unknown level gets a new empty dictionary, never null.
+	/// data. An unknown channel gets a new empty dictionary, never null.
 	/// </summary>
-	public Dictionary<ushort , RoomData > GetGameRooms(byte level,int page,int count)
+	public Dictionary<ushort , RoomData > GetGameRooms(byte channel,int page,int count)
 	{
-		if (_hallDictionary.ContainsKey (level)) {
-			return _hallDictionary[level];
+		if (_hallDictionary.ContainsKey (channel)) {
+			return _hallDictionary[channel];
 		}
 		return new Dictionary<ushort , RoomData > ();
 	}
 	/// <summary>
-	/// When the level or the room id is unknown, returns a new default RoomData instead of null.
+	/// When the channel or the room id is unknown, returns a new default RoomData instead of null.
 	/// </summary>
-	public RoomData GetGameRoomData(byte level,ushort roomId)
+	public RoomData GetGameRoomData(byte channel,ushort roomId)
 	{
 		
-		if (_hallDictionary.ContainsKey (level)) {
-			Dictionary<ushort , RoomData > _roomDic=_hallDictionary[level];
+		if (_hallDictionary.ContainsKey (channel)) {
+			Dictionary<ushort , RoomData > _roomDic=_hallDictionary[channel];
 			if(_roomDic.ContainsKey(roomId))
 			return _roomDic[roomId];
 		}

@@ -54,21 +54,21 @@ public class RoleConfigData : TSingleton<RoleConfigData>
         XmlNode root = xml.SelectSingleNode("Roles");
         if (null != root)
         {
-            XmlNodeList scenes = root.SelectNodes("Role");
-            if (null != scenes)
+            XmlNodeList roles = root.SelectNodes("Role");
+            if (null != roles)
             {
-                foreach (XmlNode sceneNode in scenes)
+                foreach (XmlNode roleNode in roles)
                 {
-                    if (null != sceneNode)
+                    if (null != roleNode)
                     {
-                        XmlNode sceneResNode = sceneNode.SelectSingleNode("Low_Mode");
-                        XmlNode idNode = sceneNode.SelectSingleNode("ID");
-                        XmlNode typeNode = sceneNode.SelectSingleNode("type");
-                        XmlNode npcResNode = sceneNode.SelectSingleNode("Npc_Mode");
-                        XmlNode highResNode = sceneNode.SelectSingleNode("High_Mode");
+                        XmlNode lowResNode = roleNode.SelectSingleNode("Low_Mode");
+                        XmlNode idNode = roleNode.SelectSingleNode("ID");
+                        XmlNode typeNode = roleNode.SelectSingleNode("type");
+                        XmlNode npcResNode = roleNode.SelectSingleNode("Npc_Mode");
+                        XmlNode highResNode = roleNode.SelectSingleNode("High_Mode");
                         // Any Role entry missing a field stops parsing; entries read before it
                         // stay in the map.
-                        if (null == sceneResNode || null == idNode || null == typeNode || null == highResNode
+                        if (null == lowResNode || null == idNode || null == typeNode || null == highResNode
                             || null == npcResNode)
                         {
                             Debug.LogError("SceneConfig is error, please correct");
@@ -80,7 +80,7 @@ public class RoleConfigData : TSingleton<RoleConfigData>
 						if( !m_RoleMap.ContainsKey(int.Parse(idNode.InnerText)) )
 						{						
 	                        RoleInf role = new RoleInf();
-	                        role.low_mode = sceneResNode.InnerText;
+	                        role.low_mode = lowResNode.InnerText;
 	                        role.type = int.Parse(typeNode.InnerText);
 							role.high_mode = highResNode.InnerText;
 							role.npc_mode = npcResNode.InnerText;

@@ -37,22 +37,22 @@ public class RoleFactory
         {
             return false;
         }
-        foreach (RoleInf dotData in RoleConfigData.m_RoleMap.Values)
+        foreach (RoleInf roleInf in RoleConfigData.m_RoleMap.Values)
         {            
             // A missing low_mode resource is skipped silently, so CreateRole will later try to
             // load it again on demand.
-            GameObject objLowLevel = Resources.Load(dotData.low_mode) as GameObject;
+            GameObject objLowLevel = Resources.Load(roleInf.low_mode) as GameObject;
             if (null != objLowLevel)
             {
-                if (!m_PlayerMode.ContainsKey((RoleType)dotData.ID))
-                    m_PlayerMode.Add((RoleType)dotData.ID, objLowLevel);
+                if (!m_PlayerMode.ContainsKey((RoleType)roleInf.ID))
+                    m_PlayerMode.Add((RoleType)roleInf.ID, objLowLevel);
             }   
 
-            GameObject objHighLevel = Resources.Load(dotData.npc_mode) as GameObject;
+            GameObject objHighLevel = Resources.Load(roleInf.npc_mode) as GameObject;
             if (null != objHighLevel)
             {
-                if(!m_NpcMode.ContainsKey((RoleType)dotData.ID))
-                    m_NpcMode.Add((RoleType)dotData.ID, objHighLevel);
+                if(!m_NpcMode.ContainsKey((RoleType)roleInf.ID))
+                    m_NpcMode.Add((RoleType)roleInf.ID, objHighLevel);
             }
         }
         return true;

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class RoleLogic : MonoBehaviour {
 	Transform m_Parent;
-    Transform m_Slef;
+    Transform m_BipRoot;
     public Transform Parent
 	{
 		// Setting null only clears the stored parent; the current transform is left where it is.
@@ -36,10 +36,10 @@ public class RoleLogic : MonoBehaviour {
 		}
         // Meshes under "Bip root" are kept hidden; SelectedRole repeats the same hiding whenever
         // it toggles visibility.
-        m_Slef = transform.FindChild("Bip root");
-        if (m_Slef != null)
+        m_BipRoot = transform.FindChild("Bip root");
+        if (m_BipRoot != null)
         {
-            MeshRenderer[] meshRenders = m_Slef.GetComponentsInChildren<MeshRenderer>();
+            MeshRenderer[] meshRenders = m_BipRoot.GetComponentsInChildren<MeshRenderer>();
             if (null != meshRenders)
             {
                 for (int i = 0; i < meshRenders.Length; i++)

@@ -115,12 +115,12 @@ public class ScoreReportManager {
             // 6000 hundredths is one minute, so the three values are minutes, seconds and
             // hundredths. Example: 7534 gives 1, 15 and 34, printed as "0:1:15.34". Digits are not
             // zero-padded.
-            int tempHour = (int)(spendTime / 6000);
-            int tempMinute = (int)(((spendTime) - (tempHour) * 6000) / 100);
-            int tempSecond = (int)((spendTime) - (tempHour) * 6000 - tempMinute * 100);
+            int minutes = (int)(spendTime / 6000);
+            int seconds = (int)((spendTime - minutes * 6000) / 100);
+            int hundredths = (int)(spendTime - minutes * 6000 - seconds * 100);
 
-            string formatTime = "0" + ":" + tempHour + ":" + tempMinute + "." + tempSecond;
-            Debug.Log("of result:" + formatTime); ;
+            string formatTime = "0" + ":" + minutes + ":" + seconds + "." + hundredths;
+            Debug.Log("of result:" + formatTime);
         }
     }
 }

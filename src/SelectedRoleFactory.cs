@@ -46,9 +46,9 @@ using System.Xml.Serialization;
             }
             Object role = Resources.Load(RoleConfigData.m_RoleMap[(int)id].high_mode);
 
-            SelectedRole m_Selectrole=new SelectedRole(name, pos, rotate, scale, role);
-            mySelectedRoles[(int)id] = m_Selectrole;
-            return m_Selectrole;
+            SelectedRole selectedRole=new SelectedRole(name, pos, rotate, scale, role);
+            mySelectedRoles[(int)id] = selectedRole;
+            return selectedRole;
 
         }
         /// <summary>
@@ -57,9 +57,9 @@ using System.Xml.Serialization;
         /// </summary>
         public void ClearCachedSelectedRole()
         {
-            foreach (SelectedRole dotData in mySelectedRoles.Values)
+            foreach (SelectedRole selectedRole in mySelectedRoles.Values)
             {
-                dotData.Uninit();
+                selectedRole.Uninit();
             }
             mySelectedRoles.Clear();
             Resources.UnloadUnusedAssets();

@@ -47,9 +47,9 @@ internal class TimingRaceMode : RaceModeBase
             GameObject npc = TSingleton<CarManager>.Instance.GetCarByIndex(i).gameObject;
             if (null != npc && null!=npc.GetComponent<NPCCar>())
             {
-                NPCCar dest= npc.GetComponent<NPCCar>();
-                dest.LockCarActor();
-                dest.EnableKinematic();
+                NPCCar npcCar= npc.GetComponent<NPCCar>();
+                npcCar.LockCarActor();
+                npcCar.EnableKinematic();
             }
         }
         RaceTrack.RaceWorld.Instance.Init();
@@ -157,8 +157,8 @@ internal class TimingRaceMode : RaceModeBase
             }
             if (null != npc && null != npc.GetComponent<NPCCar>())
             {
-                NPCCar dest = npc.GetComponent<NPCCar>();
-                dest.LockCarActor();
+                NPCCar npcCar = npc.GetComponent<NPCCar>();
+                npcCar.LockCarActor();
             }
         }
     }
@@ -213,11 +213,11 @@ internal class TimingRaceMode : RaceModeBase
     /// </summary>
     public void UpdateTime()
     {
-        m_iSpendTime += Time.deltaTime;
+        m_fSpendTime += Time.deltaTime;
 
-        if (m_iSpendTime >= TotalTime())
+        if (m_fSpendTime >= TotalTime())
         {
-            m_iSpendTime = TotalTime();
+            m_fSpendTime = TotalTime();
 
             m_currentRaceState = ERaceState.GAME_OVER_RESULT_STATE;
             RaceOver(true);
@@ -285,9 +285,9 @@ internal class TimingRaceMode : RaceModeBase
                 GameObject npc = TSingleton<CarManager>.Instance.GetCarByIndex(i).gameObject;
                 if (null != npc && null != npc.GetComponent<NPCCar>())
                 {
-                    NPCCar dest = npc.GetComponent<NPCCar>();
-                    dest.UnLockCarActor();
-                    dest.DisableKinematic();
+                    NPCCar npcCar = npc.GetComponent<NPCCar>();
+                    npcCar.UnLockCarActor();
+                    npcCar.DisableKinematic();
                 }      
             }
             

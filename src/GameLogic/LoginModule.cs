@@ -37,7 +37,7 @@ namespace GameLogic
         }
 
         public string m_strPlatformName = string.Empty;
-        bool m_bDeviceToggle = true;
+        bool m_bLargeLayout = true;
 
         bool m_bActive = true;
 	
@@ -51,16 +51,16 @@ namespace GameLogic
             m_strPlatformName = AppMain.Instance.GetCurrentPlatform();
             if (m_strPlatformName == "ipad")
             {
-                m_bDeviceToggle = true;
+                m_bLargeLayout = true;
             }
             else if (m_strPlatformName == "iphone")
             {
-                m_bDeviceToggle = false;
+                m_bLargeLayout = false;
             }
                        
             string currentLanguage = AppMain.Instance.GetCurrentSystemLanguage();
             string GameLookName = string.Empty;
-            if (m_bDeviceToggle)
+            if (m_bLargeLayout)
             {
                 
                 GameLookName = "GameLook";
@@ -99,7 +99,7 @@ namespace GameLogic
 
             PressButton = GameObject.Find("Press-en");
             PressButton.active = false;
-            if (m_bDeviceToggle)
+            if (m_bLargeLayout)
             {
                 LogoBackground = GameObject.Find("LogoBig");
             }
@@ -120,7 +120,7 @@ namespace GameLogic
 			LogoByZh = GameObject.Find("LogoBy_Zh");
            
             // Small layout: fixes the camera to a 960x640 pixel area with an aspect of 1.5.
-            if (!m_bDeviceToggle)
+            if (!m_bLargeLayout)
             {
                 GameObject MainCamera = GameObject.Find("Main Camera");
                 if (MainCamera != null)
@@ -201,11 +201,11 @@ namespace GameLogic
             try
             {
                 PlayerPrefs.SetInt("bFirstPlayTheGame", 0);
-                UserInfo UserInfo = LocalUserInfo.Instance.UserInfo;
-                PlayerPrefs.SetInt("UserId", (int)UserInfo.UserId);
-                PlayerPrefs.SetString("UserName", UserInfo.UserName);
-                PlayerPrefs.SetInt("Species", (int)UserInfo.roleType);
-                PlayerPrefs.SetInt("CarId", (int)UserInfo.CarId);
+                UserInfo userInfo = LocalUserInfo.Instance.UserInfo;
+                PlayerPrefs.SetInt("UserId", (int)userInfo.UserId);
+                PlayerPrefs.SetString("UserName", userInfo.UserName);
+                PlayerPrefs.SetInt("Species", (int)userInfo.roleType);
+                PlayerPrefs.SetInt("CarId", (int)userInfo.CarId);
                 LocalUserInfo.Instance.SaveGameTime();
                 LocalUserInfo.Instance.SaveRank();
 
