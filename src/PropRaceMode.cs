@@ -452,8 +452,7 @@ using UnityEngine;
             }
 
 
-            bool bCheckFlingFlag = false;
-            bCheckFlingFlag = InputManager.Instance.CheckSwap();
+            bool bCheckFlingFlag = InputManager.Instance.CheckSwap();
             
             
             m_fTimer += Time.deltaTime;

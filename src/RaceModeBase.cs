@@ -215,7 +215,6 @@ internal abstract class RaceModeBase : IRaceMode
                         CarModeType.CAR_MOMO);
                 newDict.Add(i, RoleType.EMomo);
             }
-            else{}
         }
 
         // Slots run from 1 up to the car count, which leaves out the hero in slot 0. newDict[i]
@@ -595,19 +594,19 @@ internal abstract class RaceModeBase : IRaceMode
                 // Role IDs 3001 to 3004 choose an animation name suffix. Any other ID plays the
                 // plain "win" or "lose" animation.
                 string str = string.Empty;
-                if (m_HeroCar.GetRole(0).RoleID == 3001)
+                if (m_HeroCar.GetRole(0).RoleID == (int)RoleType.EMomo)
                 {
                     str = "_mo";
                 }
-                else if(m_HeroCar.GetRole(0).RoleID == 3002)
+                else if(m_HeroCar.GetRole(0).RoleID == (int)RoleType.ERk)
                 {
                     str = "_RK";
                 }
-                else if (m_HeroCar.GetRole(0).RoleID == 3004)
+                else if (m_HeroCar.GetRole(0).RoleID == (int)RoleType.EKuLa)
                 {
                     str = "_kula";
                 }
-                else if(m_HeroCar.GetRole(0).RoleID == 3003)
+                else if(m_HeroCar.GetRole(0).RoleID == (int)RoleType.EMolele)
                 {
                     str = "_molele";
                 }

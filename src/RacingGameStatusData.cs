@@ -264,16 +264,14 @@ public class GameHallData
 			return;
 		}
 		//test Added  roomList to _hallDic
-		System.Collections.ArrayList _tempChannelDataList=new System.Collections.ArrayList ();
-		_tempChannelDataList = CreateChannelDataList ();
+		System.Collections.ArrayList _tempChannelDataList = CreateChannelDataList ();
 		// Replaces the whole channel list rather than appending to it.
 		AddChannelDataList (_tempChannelDataList);
-		System.Collections.ArrayList _tempRoomDataList=new System.Collections.ArrayList ();
-		_tempRoomDataList = CreateRoomDataList ();
+		System.Collections.ArrayList _tempRoomDataList = CreateRoomDataList ();
 		// Every room is filed under the current value of CurrentChannel.
 		foreach( RoomData roomdata in _tempRoomDataList)
 		{
-			this.AddRoomData((RoomData)roomdata);
+			this.AddRoomData(roomdata);
 		}
 	}
 
@@ -552,8 +550,7 @@ public class GameRoomData
 	/// </summary>
 	public void SaveRank()
 	{
-		int iRankCount=0;
-		iRankCount = m_lsRankRecord.Count; 
+		int iRankCount = m_lsRankRecord.Count;
 		PlayerPrefs.SetInt("RankCount",iRankCount);
 
 		for(int i=0;i<iRankCount;i++)

@@ -380,7 +380,7 @@ public class Role
         // For non-hero cars on low device generations, a sound within 2 seconds of the last one is
         // dropped but still reports success. The timer is static, so it is shared by all roles.
         if (Time.time - m_LastPlaySound < 2.0f && null != m_Car && !m_Car.isHero &&
-            ((int)iPhoneSettings.generation < 10))
+            (iPhoneSettings.generation < iPhoneGeneration.iPad2Gen))
         {
             return true;
         }

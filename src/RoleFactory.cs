@@ -94,9 +94,9 @@ public class RoleFactory
                 {
                     // Config ID 3000 is where the EMole model is read from; if that entry is
                     // absent, type 0 roles cannot be created.
-                    if (RoleConfigData.m_RoleMap.ContainsKey(3000))
+                    if (RoleConfigData.m_RoleMap.ContainsKey((int)RoleType.EMole))
                     {
-                        GameObject objLowLevel = Resources.Load(RoleConfigData.m_RoleMap[3000].low_mode) as GameObject;
+                        GameObject objLowLevel = Resources.Load(RoleConfigData.m_RoleMap[(int)RoleType.EMole].low_mode) as GameObject;
                         if (null != objLowLevel)
                         {
                             m_PlayerMode.Add(RoleType.EMole, objLowLevel);

@@ -331,8 +331,7 @@ internal class TimingRaceMode : RaceModeBase
             bLoadingisFinish = true;
             SoundManager.Instance.PlaySound(10001);
         }
-        bool bSkip = false;
-        bSkip = InputManager.Instance.CheckSwap();
+        bool bSkip = InputManager.Instance.CheckSwap();
         m_fTimer += Time.deltaTime;
 
         // Ends the intro on timeout or skip; m_bFade keeps the exit taken even if it is reentered

@@ -446,7 +446,7 @@ using UnityEngine;
 							}
 							// Counter-steering of more than 0.1 after 25% of the maximum angle
 							// jumps straight to stage 3.
-							if(Mathf.Abs(m_fAccumRotate)/m_fRotMaxAng > 0.25 && InputManager.Instance.CurrentSteering*m_fRotateDir < -0.1f){
+							if(Mathf.Abs(m_fAccumRotate)/m_fRotMaxAng > MinAngleStopP1 && InputManager.Instance.CurrentSteering*m_fRotateDir < -0.1f){
 								m_iCurStage = 3;
 							}
 							m_carModel._XShiftTotalTime += Time.deltaTime;
@@ -456,11 +456,10 @@ using UnityEngine;
 				
 				m_fShiftTime += Time.deltaTime;
 				if(m_iCurStage == 3){
-					float add = 1.0f;
 					// The charge rate depends on how hard the player steers into the drift. Full
 					// steer into the turn gives |1+1|*0.5 = 1, so 1.7x. Neutral gives 0.5, so
 					// 1.0x. Full counter-steer gives 0, so 0.3x.
-					add = Mathf.Abs(m_fShiftDir + InputManager.Instance.CurrentSteering) * 0.5f;
+					float add = Mathf.Abs(m_fShiftDir + InputManager.Instance.CurrentSteering) * 0.5f;
 					add = Mathf.Lerp(m_fMinBoostAccum, m_fMaxBoostAccum, add);
 					m_fShiftEffectTime += Time.deltaTime * add;
 				}
@@ -479,7 +478,7 @@ using UnityEngine;
 							float f = m_fWheelsStiffness[i];
 							// Recovery at 2 per second takes about 0.49 s to go from 0.025 up to
 							// 1.
-							f += 2.0f*Time.deltaTime;
+							f += StiffnessUpSpeed*Time.deltaTime;
 							if(f > StiffnessMax){
 								f = StiffnessMax;
 								count++;

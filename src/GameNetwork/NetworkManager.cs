@@ -91,7 +91,7 @@ namespace GameNetwork
         {
             get
             {
-                return ((int)ConnectType.eCT_Server == this.ConnectionType) ? true : false;
+                return (int)ConnectType.eCT_Server == this.ConnectionType;
             }
         }
 
@@ -103,7 +103,7 @@ namespace GameNetwork
         {
             get
             {
-                return ((int)ConnectType.eCT_Client == this.ConnectionType) ? true : false;
+                return (int)ConnectType.eCT_Client == this.ConnectionType;
             }
         }
 
@@ -115,7 +115,7 @@ namespace GameNetwork
         {
             get
             {
-                return ((int)ConnectType.eCT_StandAlone == this.ConnectionType) ? true : false;
+                return (int)ConnectType.eCT_StandAlone == this.ConnectionType;
             }
         }
 
